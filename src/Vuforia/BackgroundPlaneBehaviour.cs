@@ -1,0 +1,13 @@
+/*
+ * Concrete, attachable subclass of the abstract background-plane behaviour, with no added members.
+ */
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+
+namespace Vuforia
+{
+    public class BackgroundPlaneBehaviour : BackgroundPlaneAbstractBehaviour
+    {
+    }
+}
