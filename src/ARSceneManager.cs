@@ -541,7 +541,7 @@ public class ARSceneManager : MonoBehaviour
 
 	public void GotoWechat()
 	{
-		ClipBoard.ExportString(Global.giftcode);
+		UniClipboard.SetText(Global.giftcode);
 	}
 	
 	/// <summary>

@@ -213,7 +213,7 @@ public class MxGameUI : MonoBehaviour {
 
 	#region GotoWechat, BackToMenu
 	public void GotoWechat() {
-		ClipBoard.ExportString(Global.giftcode);
+		UniClipboard.SetText(Global.giftcode);
 	}
 
 	public void BackToMenu(MxButton btn) {

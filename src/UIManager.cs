@@ -1475,7 +1475,7 @@ public class UIManager : MonoBehaviour
 
     public void GotoWechat()
     {
-        ClipBoard.ExportString(Global.giftcode);
+        UniClipboard.SetText(Global.giftcode);
     }
 
     public void Pause()
