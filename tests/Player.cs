@@ -1,0 +1,49 @@
+/*
+ * Test helpers: each test starts a fresh player with its own preferences file, loads a scene
+ * through the example's builders and acts as a player would. Tests run one at a time because the
+ * engine's state is static.
+ */
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Player : IDisposable
+{
+	protected readonly string Prefs = Path.Combine(Path.GetTempPath(), "test-" + Guid.NewGuid().ToString("N") + ".prefs");
+
+	protected Player()
+	{
+		Host.Echo = false;
+		Host.Boot(Prefs);
+		UnityEngine.Random.InitState(7);
+	}
+
+	/// <summary>Loads a scene and runs a few frames so that it has started.</summary>
+	protected void Open(string scene)
+	{
+		Host.Load(scene);
+		Host.Run(0.1f);
+	}
+
+	protected static GameObject Obj(string name) { return Host.Find(name); }
+	protected static T Get<T>(string name) where T : class { return Host.Find(name).GetComponent<T>(); }
+	protected static bool Shown(string name) { GameObject go = Host.Find(name); return go != null && go.activeInHierarchy; }
+	protected static bool Heard(string line) { return Host.Log.Contains(line); }
+
+	/// <summary>Quits and starts the player again on the same preferences file.</summary>
+	protected void Restart()
+	{
+		PlayerPrefs.Save();
+		Host.Boot(Prefs);
+	}
+
+	public virtual void Dispose()
+	{
+		Engine.Reset();
+		File.Delete(Prefs);
+	}
+}
