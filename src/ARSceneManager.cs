@@ -741,6 +741,7 @@ public class ARSceneManager : MonoBehaviour
 
 	public void OnBtnDuplicateCheckClose()
 	{
+		this.goDuplicatCheckUI.SetActive(false);
 	}
 
 	public void OnBtnPopupNext()

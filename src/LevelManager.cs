@@ -621,6 +621,13 @@ public class LevelManager : MonoBehaviour {
                         CreatePowerUP = false;
                     }
                 }
+                else
+                {
+                    CreatedPowerUP = (GameObject)Instantiate(DailyItem, PowerUPs[ChancetoSpawnPowerUP].transform.position, Quaternion.identity);
+
+                    CreateDailyItem = false;
+                    CreatePowerUP = false;
+                }
             }
             
             foreach(GameObject PBox in PowerUPs)

@@ -60,7 +60,7 @@ public class MxBird : MonoBehaviour
             else
             {
                 Vector2 spriteScale = this.m_sprite.scale;
-                spriteScale.x = -1f;
+                spriteScale.x = 1f;
                 this.m_sprite.scale = spriteScale;
 
                 if (this.m_transform.position.x >= 330)

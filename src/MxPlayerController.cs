@@ -359,6 +359,7 @@ public class MxPlayerController : MonoBehaviour
 	
 	public void PlayBounce ()
 	{
+		m_bodyAnimation.PlayDefault();
 	}
 	
 	/// <summary>

@@ -222,10 +222,12 @@ public class PlayerMovement : MonoBehaviour {
 				if (Manager.SpeedON == true) {
 						PlayerPrefs.SetInt("MissionTotalDistance", PlayerPrefs.GetInt("MissionTotalDistance", 0) + 2);
 						PlayerPrefs.SetInt("MissionBlankScore", PlayerPrefs.GetInt("MissionBlankScore", 0) + 2);
+						Score += 2;
 				}
 				else {
 						PlayerPrefs.SetInt("MissionTotalDistance", PlayerPrefs.GetInt("MissionTotalDistance", 0) + 1);		
 						PlayerPrefs.SetInt("MissionBlankScore", PlayerPrefs.GetInt("MissionBlankScore", 0) + 1);	
+						Score += 1;
 				}
 		}
 		
@@ -382,7 +384,7 @@ public class PlayerMovement : MonoBehaviour {
 					GoingDown = false;
 						 Reviving = false;
 
-					Menu.OpenEndGameMenu();
+					Menu.OpenLoosingMenu();
 
 		}
 		
@@ -856,6 +858,12 @@ public class PlayerMovement : MonoBehaviour {
 	}
 	
 	public void DestroyObstacles() {
+		LevelObj[] Objects = FindObjectsOfType(typeof(LevelObj)) as LevelObj[];
+		foreach (LevelObj obj in Objects) {
+			if (obj.Obstacle == true || obj.ObstacleBackground == true) {
+				obj.gameObject.SetActive(false);
+			}
+		}
 	}
 	
 	public void PlaySound (AudioClip Sound) {

@@ -995,7 +995,35 @@ public class UIManager : MonoBehaviour
 
     public void RefreshMissions()
     {
+        for (int i = 0; i < 3; i++)
+        {
+            MissionsManager.GoalVars Goal = Manager.Missions[Manager.MissionID].Goal[i];
+            string Description = "Beat your own best score.";
 
+            if (Goal.OneDistance != 0)
+                Description = "Score " + Goal.OneDistance + " points in one game.";
+            else if (Goal.TotalDistance != 0)
+                Description = "Score a total of " + Goal.TotalDistance + " points.";
+            else if (Goal.OneCoins != 0)
+                Description = "Collect " + Goal.OneCoins + " coins in one game.";
+            else if (Goal.TotalCoins != 0)
+                Description = "Collect a total of " + Goal.TotalCoins + " coins.";
+            else if (Goal.OnePowerUPs != 0)
+                Description = "Use " + Goal.OnePowerUPs + " Power-UPs in one game.";
+            else if (Goal.TotalPowerUPs != 0)
+                Description = "Use a total of " + Goal.TotalPowerUPs + " Power-UPs.";
+            else if (Goal.UsePowerUP != 0)
+                Description = "Use the " + Goal.PowerUPName + " power-up " + Goal.UsePowerUP + " time(s)";
+            else if (Goal.BlankScore != 0)
+                Description = "Score " + Goal.BlankScore + " points without collecting coins.";
+            else if (Goal.PlayGames != 0)
+                Description = "Play a total of " + Goal.PlayGames + " games.";
+
+            MissionUI[i].MissionDescription.text = Description;
+            MissionUI[i].MissionButtonText.text = Goal.Unlocked ? "Done" : Manager.MissionUnlockPrice.ToString();
+        }
+
+        LevelInfo.text = "Level " + PlayerPrefs.GetInt("Level", 1);
     }
 
     public void UnlockMission(int ID)
@@ -1459,7 +1487,7 @@ public class UIManager : MonoBehaviour
 
     public void OnCopy()
     {
-
+        UniClipboard.SetText(Global.giftcode);
     }
 
     public void OnBtnYes()
