@@ -1,0 +1,170 @@
+/*
+ * Missions, the daily challenge, and the rules of the classes and mends that were missing:
+ * LevelObj's scrolling, MissionsManager's saved progress, BackgroundManager, AudioManager's sound
+ * setting, the goals menu, obstacles cleared on revive, the daily item and a bird's facing.
+ */
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class GapsTests : Player
+{
+	static string Says(string path) { return Get<Text>(path).text; }
+	static GameObject Bird() { return Obj("Player1"); }
+
+	static bool Until(Func<bool> done, float seconds)
+	{
+		for (int i = 0; i < seconds * 60 && !done(); i++) Host.Step();
+		return done();
+	}
+
+	/// <summary>Flies toward the lowest daily item ahead, or holds the middle lane.</summary>
+	static void Steer()
+	{
+		LevelObj item = UnityEngine.Object.FindObjectsOfType<LevelObj>().Where(o => o.DailyItem && o.transform.position.x > Bird().transform.position.x).OrderBy(o => o.transform.position.x).FirstOrDefault();
+		float target = item != null ? item.transform.position.y : 0;
+		Input.SetMouseButton(Bird().transform.position.y < target);
+		Host.Step();
+	}
+
+	void Fly()
+	{
+		Open("Flygame");
+		Input.SetMouseButton(true);
+		Host.Press("/Canvas/HomeMenu/BtnPlay");
+		Host.Run(4.1f);
+	}
+
+	[Fact]
+	public void GoalsMenuListsTheMissionAndABoughtGoalIsDone()
+	{
+		PlayerPrefs.SetInt("Coins", 250);
+		PlayerPrefs.SetInt("Level", 2);
+		PlayerPrefs.SetInt("MissionUnlocked0", 1);
+		PlayerPrefs.SetInt("Mission2Goal1", 1);
+		Open("Flygame");
+		Host.Press("/Canvas/HomeMenu/BtnGoals");
+		Assert.Equal("Use the Magnet power-up 1 time(s)", Says("/Canvas/GoalsMenu/Goal1"));
+		Assert.Equal("Use a total of 3 Power-UPs.", Says("/Canvas/GoalsMenu/Goal2"));
+		Assert.Equal("Score a total of 3000 points.", Says("/Canvas/GoalsMenu/Goal3"));
+		Assert.Equal(new[] { "200", "Done", "200" }, new[] { 1, 2, 3 }.Select(i => Says("Goal" + i + "Price")).ToArray());
+		Assert.Equal("Level 2", Says("/Canvas/GoalsMenu/Level"));
+		Host.Press("/Canvas/GoalsMenu/BtnGoal3");
+		Assert.Equal("Done", Says("Goal3Price"));
+		Assert.Equal(50, PlayerPrefs.GetInt("Coins"));
+		Assert.Equal(1, PlayerPrefs.GetInt("Mission3Goal1"));
+		Host.Press("/Canvas/GoalsMenu/BtnGoal1");
+		Assert.Equal("200", Says("Goal1Price"));
+		Assert.True(Heard("sound error"));
+	}
+
+	[Fact]
+	public void AReachedGoalIsSavedAndTheLastMissionOpensTheNextStage()
+	{
+		PlayerPrefs.SetInt("MissionUnlocked0", 1);
+		PlayerPrefs.SetInt("MissionUnlocked1", 1);
+		PlayerPrefs.SetInt("Mission1Goal2", 1);
+		PlayerPrefs.SetInt("Mission2Goal2", 1);
+		PlayerPrefs.SetInt("MissionPlayGames", 4);
+		Fly();
+		Assert.Equal(1, PlayerPrefs.GetInt("Mission3Goal2"));
+		Assert.True(Shown("/Canvas/Notification"));
+		Assert.Equal("Play a total of 5 games.", Says("/Canvas/Notification/Message"));
+		Input.SetMouseButton(false);
+		Assert.True(Until(() => Shown("/Canvas/EndGameMenu"), 12));
+		Host.Step();
+		Assert.Equal(2, PlayerPrefs.GetInt("Level"));
+		Assert.Equal(2, PlayerPrefs.GetInt("MissionStage"));
+		Assert.Equal(0, PlayerPrefs.GetInt("MissionUnlocked2") + PlayerPrefs.GetInt("Mission1Goal2"));
+		Assert.Equal(0, Get<MissionsManager>("MissionsManager").MissionID);
+	}
+
+	[Fact]
+	public void ThreeDailyItemsFoundPayTheDaysReward()
+	{
+		Open("Flygame");
+		Host.Press("/Canvas/HomeMenu/BtnChallenge");
+		Assert.Equal("Day 1: 0/3 - Collect daily items!", Says("/Canvas/ChallengeMenu/Status"));
+		Assert.StartsWith("Challenge ends in: ", Says("/Canvas/ChallengeMenu/Timer"));
+		PlayerPrefs.SetInt("ChallengeItems", 3);
+		Host.Press("/Canvas/BtnBack");
+		Host.Press("/Canvas/HomeMenu/BtnChallenge");
+		Assert.Equal("Day 1: 3/3 - All daily items found!", Says("/Canvas/ChallengeMenu/Status"));
+
+		PlayerPrefs.SetInt("ArmorAmount", 1);
+		PlayerPrefs.SetInt("ArmorTime", 600);
+		Fly();
+		PlayerMovement bird = Get<PlayerMovement>("Player1");
+		bird.targetCoins = 1000;
+		Host.Press("/Canvas/Game/BtnPowerUP1");
+		for (int i = 0; i < 60 * 90 && PlayerPrefs.GetInt("ChallengeItems") < 3 && !Shown("/Canvas/LoosingMenu"); i++) Steer();
+		Assert.Equal(3, PlayerPrefs.GetInt("ChallengeItems"));
+		Assert.True(Heard("Message: daily items found: 3/3"));
+		Host.Step();
+		Assert.Equal(0, PlayerPrefs.GetInt("ChallengeON"));
+		Assert.InRange(PlayerPrefs.GetInt("Coins") - bird.Coins, 250, 499);
+	}
+
+	[Fact]
+	public void LevelPiecesScrollLeaveAndTheirWaveIsReused()
+	{
+		Fly();
+		Get<PlayerMovement>("Player1").targetCoins = 1000;
+		LevelObj piece = UnityEngine.Object.FindObjectsOfType<LevelObj>().First();
+		float x = piece.transform.position.x;
+		Host.Run(1);
+		Assert.Equal(x - 10, piece.transform.position.x, 0);
+		Assert.True(Until(() => !piece.gameObject.activeSelf, 8));
+		Assert.True(piece.transform.position.x < -20);
+		GameObject wave = piece.transform.parent.gameObject;
+		Assert.True(Until(() => piece.gameObject.activeSelf && wave.activeSelf, 30));
+	}
+
+	[Fact]
+	public void AReviveClearsTheObstaclesInPlay()
+	{
+		PlayerPrefs.SetInt("Coins", 500);
+		Open("Rungame");
+		Host.Press("/Canvas/HomeMenu/BtnPlay");
+		Assert.True(Until(() => Shown("/Canvas/LoosingMenu"), 12));
+		Host.Press("/Canvas/LoosingMenu/BtnRevive");
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<LevelObj>(), o => o.Obstacle);
+		Host.Run(1.5f);
+		Assert.False(Shown("/Canvas/LoosingMenu") || Shown("/Canvas/EndGameMenu"));
+	}
+
+	[Fact]
+	public void BackgroundsAndSoundFollowTheChosenSettings()
+	{
+		PlayerPrefs.SetInt("PlayerID", 1);
+		Open("Rungame");
+		BackgroundManager bg = Get<BackgroundManager>("Backgrounds");
+		Assert.Equal(1, bg.FindBackgroundID(Obj("/Backgrounds/Night")));
+		Assert.Equal(-1, bg.FindBackgroundID(Obj("Ground")));
+		Assert.True(Shown("/Backgrounds/Night") && !Shown("/Backgrounds/Sky"));
+		Host.Press("/Canvas/BtnSound");
+		Host.Press("/Canvas/HomeMenu/BtnGoals");
+		Assert.False(Heard("sound click"));
+		Assert.False(Get<AudioManager>("AudioManager").IsSoundON);
+		Host.Press("/Canvas/BtnSound");
+		Host.Press("/Canvas/BtnBack");
+		Assert.True(Heard("sound click"));
+	}
+
+	[Fact]
+	public void ABirdFacesTheWayItFlies()
+	{
+		Open("Jumpgame");
+		Host.Press("BtnBegin");
+		GameObject bird = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bird"), new Vector3(340, 0, 8), Quaternion.identity);
+		Host.Run(0.2f);
+		Assert.True(bird.transform.position.x < 340);
+		Assert.Equal(-1, bird.GetComponent<exSprite>().scale.x);
+		bird.transform.position = new Vector3(-340, 0, 8);
+		Host.Run(0.2f);
+		Assert.True(bird.transform.position.x > -340);
+		Assert.Equal(1, bird.GetComponent<exSprite>().scale.x);
+	}
+}
