@@ -639,6 +639,7 @@ public class ARSceneManager : MonoBehaviour
 		
 		destination = this.getCaptureName();
 		File.WriteAllBytes(destination, dataToSave);
+		this.RefreshPicture(destination);
 	}
 
 	public string getCaptureName()
