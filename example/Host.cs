@@ -90,6 +90,10 @@ public static class Host
 
 	public static void Step()
 	{
+		// The walk clip's footstep event, twice a second while a creature walks.
+		if (Time.frameCount % 30 == 29)
+			foreach (Animator a in UnityEngine.Object.FindObjectsOfType<Animator>())
+				if (a.GetBool("bMove")) a.gameObject.SendMessage("PlayWalkSound");
 		foreach (KeyValuePair<float, Action> e in timeline.Where(x => Time.time >= x.Key).ToList())
 		{
 			timeline.Remove(e);

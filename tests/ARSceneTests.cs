@@ -194,6 +194,12 @@ public class ARSceneTests : Player
 		Host.Press("SelectGame/Bird1");
 		Assert.Equal(3, Global.cur_index);
 		Assert.Equal("Flygame", Engine.SceneName);
+		Global.bGotCharacter[4] = true;
+		Open("ARScene");
+		Host.Press("BtnMap");
+		Host.Press("Dragon");
+		Host.Press("BtnPlay");
+		Assert.Equal("ToJumpgame", Engine.SceneName);
 	}
 
 	[Fact]
@@ -210,6 +216,12 @@ public class ARSceneTests : Player
 		Assert.Equal(CameraDevice.CameraDirection.CAMERA_BACK, CameraDevice.Instance.Direction);
 		Assert.True(CameraDevice.Instance.Started);
 		Assert.False(Global.bCamFront);
+		CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_NORMAL);
+		Input.SetMouseButton(true);
+		Host.Step();
+		Input.SetMouseButton(false);
+		Host.Step();
+		Assert.Equal(CameraDevice.FocusMode.FOCUS_MODE_CONTINUOUSAUTO, CameraDevice.Instance.Focus);
 	}
 
 	[Fact]
@@ -224,6 +236,8 @@ public class ARSceneTests : Player
 		Host.Step();
 		Assert.Equal("thumbMove", Get<UnityEngine.UI.Image>("Thumb").sprite.name);
 		Assert.True(Get<Animator>("ARModels/Model1").GetBool("bMove"));
+		Host.Run(0.5f);
+		Assert.True(Heard("sound walk"));
 		stick.axisX = 0;
 		Host.Press("BtnEat");
 		Assert.Contains("bEat", Get<Animator>("ARModels/Model1").Triggers);
