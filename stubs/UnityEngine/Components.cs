@@ -145,16 +145,11 @@ namespace UnityEngine
 		public bool enabled = true;
 		public Material material;
 	}
-	public class SpriteRenderer : Renderer
-	{
-		public Sprite sprite;
-		public Color color = Color.white;
-	}
+	public class SpriteRenderer : Renderer { }
 	public class MeshRenderer : Renderer { }
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 
 		/// <summary>The first enabled camera tagged MainCamera on an active object.</summary>

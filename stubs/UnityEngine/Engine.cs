@@ -315,15 +315,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string name)
-		{
-			foreach (Coroutine c in coroutines.Where(r => r.owner == owner && (name == null || r.routine.GetType().Name.Contains("<" + name + ">"))).ToList())
-			{
-				c.done = true;
-				coroutines.Remove(c);
-			}
-		}
-
 		static void Advance(Coroutine c)
 		{
 			if (c.done || !coroutines.Contains(c)) return;
@@ -372,10 +363,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour owner, string name)
 		{
 			invocations.RemoveAll(i => i.owner == owner && (name == null || i.name == name));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			return invocations.Any(i => i.owner == owner && i.name == name);
 		}
 		static void RunInvocations()
 		{

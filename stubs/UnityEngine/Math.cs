@@ -16,21 +16,8 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
 
-		public float sqrMagnitude { get { return x * x + y * y; } }
-		public float magnitude { get { return MathF.Sqrt(x * x + y * y); } }
-
-		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
-
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-
-		// Like Unity: == is approximate (difference shorter than 1e-5), Equals is exact.
-		public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < Mathf.kEpsilonSq; }
-		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
@@ -48,12 +35,10 @@ namespace UnityEngine
 		public float z;
 
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
 
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
@@ -68,23 +53,11 @@ namespace UnityEngine
 			}
 		}
 
-		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-
-		// t is clamped to [0, 1].
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-		}
-
+		// Unity's critically damped spring (Game Programming Gems 4, 1.10), vector form, over
+		// Time.deltaTime with no maxSpeed (Unity's default, infinite: the change is never clamped).
 		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
 		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-		}
-
-		// Unity's critically damped spring (Game Programming Gems 4, 1.10), vector form.
-		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
+			float deltaTime = Time.deltaTime;
 			smoothTime = Mathf.Max(0.0001f, smoothTime);
 			float omega = 2f / smoothTime;
 			float k = omega * deltaTime;
@@ -92,10 +65,6 @@ namespace UnityEngine
 
 			Vector3 originalTo = target;
 			Vector3 change = current - target;
-			float maxChange = maxSpeed * smoothTime;
-			float sqrMag = change.sqrMagnitude;
-			if (sqrMag > maxChange * maxChange)
-				change = change / MathF.Sqrt(sqrMag) * maxChange;
 			target = current - change;
 
 			Vector3 temp = (currentVelocity + omega * change) * deltaTime;
@@ -115,14 +84,9 @@ namespace UnityEngine
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-
-		// Like Unity: == is approximate (difference shorter than 1e-5), Equals is exact.
-		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < Mathf.kEpsilonSq; }
-		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
 		public bool Equals(Vector3 other) { return x == other.x && y == other.y && z == other.z; }
 		public override bool Equals(object other) { return other is Vector3 v && Equals(v); }
@@ -153,45 +117,6 @@ namespace UnityEngine
 				sy * cx * cz - cy * sx * sz,
 				cy * cx * sz - sy * sx * cz,
 				cy * cx * cz + sy * sx * sz);
-		}
-
-		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
-
-		// Degrees in [0, 360), inverse of Euler (ZXY order).
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				float n = x * x + y * y + z * z + w * w;
-				if (n == 0f) return Vector3.zero;
-				float s = 2f / n; // tolerates non-unit quaternions
-				float m00 = 1f - s * (y * y + z * z), m02 = s * (x * z + w * y);
-				float m10 = s * (x * y + w * z), m11 = 1f - s * (x * x + z * z), m12 = s * (y * z - w * x);
-				float m20 = s * (x * z - w * y), m22 = 1f - s * (x * x + y * y);
-				float ex, ey, ez;
-				if (m12 < 0.99999f && m12 > -0.99999f)
-				{
-					ex = MathF.Asin(-m12);
-					ey = MathF.Atan2(m02, m22);
-					ez = MathF.Atan2(m10, m11);
-				}
-				else
-				{
-					// Gimbal lock: put all of the roll into y.
-					ex = m12 <= -0.99999f ? MathF.PI * 0.5f : -MathF.PI * 0.5f;
-					ey = MathF.Atan2(-m20, m00);
-					ez = 0f;
-				}
-				return new Vector3(Wrap360(ex * Mathf.Rad2Deg), Wrap360(ey * Mathf.Rad2Deg), Wrap360(ez * Mathf.Rad2Deg));
-			}
-			set { this = Euler(value); }
-		}
-
-		static float Wrap360(float a)
-		{
-			a %= 360f;
-			if (a < 0f) a += 360f;
-			return a >= 360f ? 0f : a + 0f; // + 0f turns -0 into 0
 		}
 
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
@@ -248,23 +173,6 @@ namespace UnityEngine
 				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
 		}
 
-		// Rotates the point by the rotation.
-		public static Vector3 operator *(Quaternion q, Vector3 p)
-		{
-			float x2 = q.x * 2f, y2 = q.y * 2f, z2 = q.z * 2f;
-			float xx = q.x * x2, yy = q.y * y2, zz = q.z * z2;
-			float xy = q.x * y2, xz = q.x * z2, yz = q.y * z2;
-			float wx = q.w * x2, wy = q.w * y2, wz = q.w * z2;
-			return new Vector3(
-				(1f - (yy + zz)) * p.x + (xy - wz) * p.y + (xz + wy) * p.z,
-				(xy + wz) * p.x + (1f - (xx + zz)) * p.y + (yz - wx) * p.z,
-				(xz - wy) * p.x + (yz + wx) * p.y + (1f - (xx + yy)) * p.z);
-		}
-
-		// Like Unity: == is true when both describe (nearly) the same rotation.
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 1f - 0.000001f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
 		public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
 		public override bool Equals(object other) { return other is Quaternion q && Equals(q); }
 		public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
@@ -276,11 +184,8 @@ namespace UnityEngine
 		public const float PI = MathF.PI;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
-		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public static readonly float Epsilon = float.Epsilon;
 		internal const float kEpsilon = 0.00001f;
-		internal const float kEpsilonSq = kEpsilon * kEpsilon;
 
 		// Halves round to the even integer, as in Unity (System.Math.Round's default).
 		public static float Round(float f) { return MathF.Round(f); }
@@ -294,33 +199,23 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
 		public static float Abs(float f) { return MathF.Abs(f); }
-		public static int Abs(int value) { return Math.Abs(value); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 
 		public static float Atan2(float y, float x) { return MathF.Atan2(y, x); }
-		public static float Sin(float f) { return MathF.Sin(f); }
-		public static float Cos(float f) { return MathF.Cos(f); }
-		public static float Sqrt(float f) { return MathF.Sqrt(f); }
 
+		// Unity's critically damped spring (Game Programming Gems 4, 1.10), over Time.deltaTime with
+		// no maxSpeed (Unity's default, infinite: the change is never clamped).
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-		}
-
-		// Unity's critically damped spring (Game Programming Gems 4, 1.10).
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
+			float deltaTime = Time.deltaTime;
 			smoothTime = Max(0.0001f, smoothTime);
 			float omega = 2f / smoothTime;
 			float k = omega * deltaTime;
 			float exp = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
 			float change = current - target;
 			float originalTo = target;
-			float maxChange = maxSpeed * smoothTime;
-			change = Clamp(change, -maxChange, maxChange);
 			target = current - change;
 			float temp = (currentVelocity + omega * change) * deltaTime;
 			currentVelocity = (currentVelocity - omega * temp) * exp;
@@ -344,12 +239,6 @@ namespace UnityEngine
 		// In [0, 1], both ends inclusive.
 		public static float value { get { return s_random.NextInt64(0, (1 << 24) + 1) / (float)(1 << 24); } }
 
-		// Both ends inclusive.
-		public static float Range(float minInclusive, float maxInclusive)
-		{
-			return minInclusive + (maxInclusive - minInclusive) * value;
-		}
-
 		// max is exclusive; returns min when min == max; when min > max the result is in (max, min].
 		public static int Range(int minInclusive, int maxExclusive)
 		{
@@ -367,18 +256,8 @@ namespace UnityEngine
 		public float a;
 
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; a = 1f; }
 
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
-		public static bool operator ==(Color x, Color y)
-		{
-			float dr = x.r - y.r, dg = x.g - y.g, db = x.b - y.b, da = x.a - y.a;
-			return dr * dr + dg * dg + db * db + da * da < Mathf.kEpsilonSq;
-		}
-		public static bool operator !=(Color x, Color y) { return !(x == y); }
 
 		public bool Equals(Color other) { return r == other.r && g == other.g && b == other.b && a == other.a; }
 		public override bool Equals(object other) { return other is Color c && Equals(c); }
@@ -395,9 +274,6 @@ namespace UnityEngine
 
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
-		// Setting a min edge keeps the opposite edge in place, as in Unity.
-		public float xMin { get { return x; } set { float oldMax = xMax; x = value; width = oldMax - x; } }
-		public float yMin { get { return y; } set { float oldMax = yMax; y = value; height = oldMax - y; } }
 		public float xMax { get { return x + width; } set { width = value - x; } }
 		public float yMax { get { return y + height; } set { height = value - y; } }
 
@@ -414,16 +290,12 @@ namespace UnityEngine
 
 		public Vector3 direction { get { return m_direction; } set { m_direction = value.normalized; } }
 
-		public Vector3 GetPoint(float distance) { return origin + m_direction * distance; }
-
 		public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", origin, m_direction); }
 	}
 
 	public struct LayerMask
 	{
 		int m_mask;
-
-		public int value { get { return m_mask; } set { m_mask = value; } }
 
 		public static implicit operator int(LayerMask mask) { return mask.m_mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask mask; mask.m_mask = intVal; return mask; }

@@ -22,7 +22,6 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
 		public static void LoadLevel(int index) { Engine.RequestLoad(Engine.Scenes[index].Key); }
 		public static int loadedLevel { get { return Engine.SceneIndex(Engine.SceneName); } }
-		public static string loadedLevelName { get { return Engine.SceneName; } }
 	}
 
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
@@ -59,7 +58,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
@@ -67,18 +65,16 @@ namespace UnityEngine
 	/// <summary>Input that the host sets: keys and mouse button 0 with edges for one frame, axes, tilt, touches.</summary>
 	public static class Input
 	{
-		static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		static bool mouse, mouseDown, mouseUp;
+		static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
+		static bool mouse, mouseUp;
 		static Dictionary<string, float> axes = new Dictionary<string, float>();
 		public static Vector3 acceleration;
-		public static Vector3 mousePosition;
 		public static Touch[] touches = new Touch[0];
-		public static int touchCount { get { return touches.Length; } }
 
 		internal static void Reset()
 		{
-			held.Clear(); down.Clear(); up.Clear(); axes.Clear();
-			mouse = mouseDown = mouseUp = false;
+			held.Clear(); down.Clear(); axes.Clear();
+			mouse = mouseUp = false;
 			acceleration = Vector3.zero;
 			touches = new Touch[0];
 		}
@@ -86,11 +82,10 @@ namespace UnityEngine
 		public static void SetKey(KeyCode key, bool pressed)
 		{
 			if (pressed && held.Add(key)) down.Add(key);
-			if (!pressed && held.Remove(key)) up.Add(key);
+			if (!pressed) held.Remove(key);
 		}
 		public static void SetMouseButton(bool pressed)
 		{
-			if (pressed && !mouse) mouseDown = true;
 			if (!pressed && mouse) mouseUp = true;
 			mouse = pressed;
 		}
@@ -98,15 +93,13 @@ namespace UnityEngine
 
 		internal static void EndFrame()
 		{
-			down.Clear(); up.Clear();
-			mouseDown = mouseUp = false;
+			down.Clear();
+			mouseUp = false;
 		}
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetMouseButton(int button) { return button == 0 && mouse; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
 	}
@@ -141,7 +134,6 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { string v; return values.TryGetValue(key, out v) ? v : defaultValue; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteAll() { values.Clear(); }
 		public static void Save()
 		{
 			if (m_file != null)
@@ -166,7 +158,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine("warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("error: " + message); }
 	}
 
@@ -231,9 +222,6 @@ namespace UnityEngine
 				error = e.InnerException != null ? e.InnerException.Message : e.Message;
 			}
 		}
-
-		/// <summary>Blocks until the response is in, for a host that steps frames faster than the network.</summary>
-		public void Wait() { task.Wait(); }
 	}
 
 	public class AsyncOperation : YieldInstruction
@@ -275,7 +263,6 @@ namespace UnityEngine.SceneManagement
 	public static class SceneManager
 	{
 		public static void LoadScene(string sceneName) { Engine.RequestLoad(sceneName); }
-		public static void LoadScene(int sceneBuildIndex) { Application.LoadLevel(sceneBuildIndex); }
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
 			if (Engine.SceneIndex(sceneName) < 0) throw new ArgumentException("Scene '" + sceneName + "' is not in the build");

@@ -14,8 +14,6 @@ namespace UnityEngine.Events
 		UnityAction calls;
 
 		public void AddListener(UnityAction call) { calls += call; }
-		public void RemoveListener(UnityAction call) { calls -= call; }
-		public void RemoveAllListeners() { calls = null; }
 		public void Invoke() { if (calls != null) calls(); }
 	}
 }
@@ -50,13 +48,5 @@ namespace UnityEngine.UI
 
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 		public bool interactable = true;
-
-		/// <summary>Host hook, a tap on the button: clicks only when active, enabled and interactable.</summary>
-		public bool Press()
-		{
-			if (!isActiveAndEnabled || !interactable) return false;
-			onClick.Invoke();
-			return true;
-		}
 	}
 }

@@ -143,7 +143,6 @@ namespace Vuforia
 	{
 		public bool IsActive { get; protected set; }
 		public abstract bool Start();
-		public abstract void Stop();
 	}
 
 	public class ObjectTracker : Tracker
@@ -154,7 +153,7 @@ namespace Vuforia
 			IsActive = true;
 			return true;
 		}
-		public override void Stop()
+		public void Stop()
 		{
 			if (!IsActive) return;
 			IsActive = false;
