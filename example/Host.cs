@@ -114,12 +114,13 @@ public static class Host
 	/// <summary>An object drawn over a button, which takes its touches while shown.</summary>
 	public static void Cover(GameObject button, GameObject cover) { covers[button] = cover; }
 
-	/// <summary>An object by its name, its /path from the root, or the end of its path ("Window/Button"); shown ones first.</summary>
+	/// <summary>An object by its name, its /path from the root, or the end of its path ("Window/Button"):
+	/// of those shown, the last in the tree, which is drawn on top.</summary>
 	public static GameObject Find(string name)
 	{
 		if (name.StartsWith("/")) return GameObject.Find(name);
 		List<GameObject> found = Engine.AllObjects().Where(g => ("/" + Path(g)).EndsWith("/" + name)).ToList();
-		return found.FirstOrDefault(g => g.activeInHierarchy) ?? found.FirstOrDefault();
+		return found.LastOrDefault(g => g.activeInHierarchy) ?? found.FirstOrDefault();
 	}
 
 	public static string Path(GameObject go)
@@ -185,7 +186,7 @@ public static class Host
 	/// <summary>What a player sees of an object: shown or hidden, and its texts, sprites and sounds.</summary>
 	public static string Describe(GameObject go)
 	{
-		List<string> parts = new List<string> { go.name + (go.activeInHierarchy ? " shown" : " hidden") };
+		List<string> parts = new List<string> { go.name + (go.activeInHierarchy ? " shown" : " hidden") + " at " + go.transform.position };
 		foreach (Component c in go.GetComponentsInChildren<Component>(true).Where(c => c.gameObject.activeInHierarchy))
 		{
 			string text = c is UILabel ? ((UILabel)c).text : c is UnityEngine.UI.Text ? ((UnityEngine.UI.Text)c).text : c is exSpriteFont ? ((exSpriteFont)c).text : null;
