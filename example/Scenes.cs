@@ -147,12 +147,12 @@ public static partial class Scenes
 		m.goUIUsePopup = Window("UI Root/UsePopup");
 		m.goUIPopupDesGame = Window("UI Root/PopupDesGame");
 		m.goDescription = Window("UI Root/Description");
-		Make<UITexture>("UI Root/Description/back");
+		Make<UITexture>("UI Root/Description/back").gameObject.watched = true;
 		m.goGiftWnd = Window("UI Root/GiftWnd");
 		Make<UILabel>("UI Root/GiftWnd/Label").gameObject.watched = true;
 		m.goGiftDisableWnd = Window("UI Root/GiftDisableWnd");
 		m.goCaptureUI = Window("UI Root/CaptureUI");
-		Make<UITexture>("UI Root/CaptureUI/Texture");
+		Make<UITexture>("UI Root/CaptureUI/Texture").gameObject.watched = true;
 		m.goDuplicatCheckUI = Window("UI Root/DuplicateCheck");
 		m.quitText = Window("UI Root/QuitText");
 		Make<UILabel>("UI Root/QuitText/Label").text = "Press again to quit";
