@@ -11,16 +11,9 @@ using Xunit;
 
 public class GapsTests : Player
 {
-	static string Says(string path) { return Get<Text>(path).text; }
 	static GameObject Bird() { return Obj("Player1"); }
 
-	static bool Until(Func<bool> done, float seconds)
-	{
-		for (int i = 0; i < seconds * 60 && !done(); i++) Host.Step();
-		return done();
-	}
-
-	/// <summary>Flies toward the lowest daily item ahead, or holds the middle lane.</summary>
+	/// <summary>Flies toward the nearest daily item ahead, or holds the middle lane.</summary>
 	static void Steer()
 	{
 		LevelObj item = UnityEngine.Object.FindObjectsOfType<LevelObj>().Where(o => o.DailyItem && o.transform.position.x > Bird().transform.position.x).OrderBy(o => o.transform.position.x).FirstOrDefault();

@@ -26,12 +26,6 @@ public class JumpTests : Player
 		if (tap) Assert.True(Host.Press("BtnBegin"));
 	}
 
-	static bool StepUntil(System.Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += Host.Frame) Host.Step();
-		return done();
-	}
-
 	/// <summary>A pooled object the level generator has not placed, put where the player is.</summary>
 	static GameObject Place(string pooled, Vector3 offset)
 	{
@@ -41,7 +35,7 @@ public class JumpTests : Player
 		return go;
 	}
 
-	static void Eat(GameObject pickup) { Assert.True(StepUntil(() => !pickup.activeSelf, 0.1f)); }
+	static void Eat(GameObject pickup) { Assert.True(Until(() => !pickup.activeSelf, 0.1f)); }
 
 	/// <summary>Steers with the arrow keys under the highest platform or fruit the bounce reaches.</summary>
 	static void Climb(float seconds)
@@ -63,7 +57,7 @@ public class JumpTests : Player
 	/// <summary>A bird put beside the player while it rises, so that only the player's hit box meets it.</summary>
 	static void BirdStrike()
 	{
-		Assert.True(StepUntil(() => Body.velocity.y > 300, 2));
+		Assert.True(Until(() => Body.velocity.y > 300, 2));
 		Place("Bird(Clone)", new Vector3(40, 20, 8));
 		Host.Run(0.1f);
 	}
@@ -90,7 +84,7 @@ public class JumpTests : Player
 	{
 		Begin();
 		Input.acceleration = new Vector3(0.5f, 0, 0);
-		Assert.True(StepUntil(() => Me.transform.position.x > 300, 1) && StepUntil(() => Me.transform.position.x < -300, 0.3f));
+		Assert.True(Until(() => Me.transform.position.x > 300, 1) && Until(() => Me.transform.position.x < -300, 0.3f));
 		Input.acceleration = Vector3.zero;
 		Host.Run(0.2f);
 		float x = Me.transform.position.x;
@@ -115,7 +109,7 @@ public class JumpTests : Player
 		Begin();
 		int mark = Host.Log.Count;
 		for (int i = 0; i < 8; i++) Eat(Place("Fruit(Clone)", new Vector3(0, 0, 9)));
-		Assert.True(StepUntil(() => Body.velocity.y > 800, 0.05f));
+		Assert.True(Until(() => Body.velocity.y > 800, 0.05f));
 		Host.Run(0.6f);
 		Eat(Place("Fruit(Clone)", new Vector3(0, 0, 9)));
 		Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 7, 1 }.Select(n => "sound fruit" + n), Host.Log.Skip(mark).Where(l => l.StartsWith("sound fruit")));
@@ -137,16 +131,16 @@ public class JumpTests : Player
 		Begin();
 		Climb(4);
 		BirdStrike();
-		Assert.True(Heard("sound gameOver") && Controller.isDead && StepUntil(() => Shown("/FailWnd"), 3));
+		Assert.True(Heard("sound gameOver") && Controller.isDead && Until(() => Shown("/FailWnd"), 3));
 		int score = (int)MxGlobalVar.currentScore;
 		Assert.True(score > 0 && PlayerPrefs.GetInt("JumpKeyHighScore") == score);
 		Assert.Equal(score.ToString(), Text("/FailWnd/FontScore"));
 		Assert.True(Host.Press("/FailWnd/RestartBtn") && !Shown("/FailWnd") && !Controller.isDead);
 		Assert.Equal("0 " + score, Text("/UI/DisplayScore/FontScore") + " " + Text("/UI/DisplayPosition/FontHighScore"));
 		// The climb to the castle, shortened: it comes down into the rising player's way.
-		Assert.True(StepUntil(() => Body.velocity.y > 0 && Me.transform.position.y > -250, 3));
+		Assert.True(Until(() => Body.velocity.y > 0 && Me.transform.position.y > -250, 3));
 		Obj("/Castle").transform.position = Me.transform.position + new Vector3(0, 80, 0);
-		Assert.True(StepUntil(() => !Me.activeSelf, 1) && Heard("sound gameClear") && Shown("/Light"));
+		Assert.True(Until(() => !Me.activeSelf, 1) && Heard("sound gameClear") && Shown("/Light"));
 		Host.Run(2.3f);
 		Assert.False(Shown("/SuccessWnd"));
 		Host.Run(0.3f);
@@ -197,7 +191,7 @@ public class JumpTests : Player
 		AudioSource[] channels = Obj("AudioManager").GetComponentsInChildren<AudioSource>(true);
 		AudioSource music = channels.Single(s => s.loop);
 		Assert.True(music.isPlaying && music.clip.name == "bgma" && music.volume == 0.5f);
-		Assert.True(StepUntil(() => Heard("sound platform0"), 2));
+		Assert.True(Until(() => Heard("sound platform0"), 2));
 		Assert.Equal(new[] { "button", "platform0" }, channels.Single(s => !s.loop).OneShots.Select(c => c.name).Distinct().OrderBy(n => n));
 		// Another scene: the same manager and sounds; the music restarts over itself at the menu's volume.
 		int mark = Host.Log.Count;
@@ -213,12 +207,12 @@ public class JumpTests : Player
 		Begin();
 		int mark = Host.Log.Count;
 		foreach (MxPlatform p in Platforms) p.SetType(2);
-		Assert.True(StepUntil(() => HeardSince(mark, "sound platform2"), 3));
+		Assert.True(Until(() => HeardSince(mark, "sound platform2"), 3));
 		Assert.Contains(Platforms, p => p.GetComponent<exSpriteAnimation>().playing == "PlatformBounce");
-		Assert.True(StepUntil(() => Body.velocity.y > 1400, 0.1f));
+		Assert.True(Until(() => Body.velocity.y > 1400, 0.1f));
 		mark = Host.Log.Count;
 		foreach (MxPlatform p in Platforms) p.SetType(1);
-		Assert.True(StepUntil(() => HeardSince(mark, "sound platform1"), 3));
+		Assert.True(Until(() => HeardSince(mark, "sound platform1"), 3));
 		MxPlatform landed = Platforms.OrderBy(p => (p.transform.position - Me.transform.position).sqrMagnitude).First();
 		MxPlatform other = Platforms.First(p => p != landed);
 		float gap = landed.transform.position.y - other.transform.position.y;

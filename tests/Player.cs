@@ -33,6 +33,14 @@ public abstract class Player : IDisposable
 	protected static T Get<T>(string name) where T : class { return Host.Find(name).GetComponent<T>(); }
 	protected static bool Shown(string name) { GameObject go = Host.Find(name); return go != null && go.activeInHierarchy; }
 	protected static bool Heard(string line) { return Host.Log.Contains(line); }
+	protected static string Says(string path) { return Get<UnityEngine.UI.Text>(path).text; }
+
+	/// <summary>Steps frames until done, for at most the given seconds of play.</summary>
+	protected static bool Until(Func<bool> done, float seconds)
+	{
+		for (int i = 0; i < seconds * 60 && !done(); i++) Host.Step();
+		return done();
+	}
 
 	/// <summary>Quits and starts the player again on the same preferences file.</summary>
 	protected void Restart()

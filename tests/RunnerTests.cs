@@ -10,16 +10,9 @@ using Xunit;
 
 public class RunnerTests : Player
 {
-	static string Says(string path) { return Get<Text>(path).text; }
 	static float Y(string name) { return Obj(name).transform.position.y; }
 	static int Pref(string key) { return PlayerPrefs.GetInt(key); }
 	static int Sounds(string clip) { return Get<AudioSource>("AudioManager").OneShots.Count(c => c.name == clip); }
-
-	static bool Until(Func<bool> done, float seconds)
-	{
-		for (int i = 0; i < seconds * 60 && !done(); i++) Host.Step();
-		return done();
-	}
 
 	/// <summary>Opens the game, holds the finger or not, presses Play and waits out the countdown.</summary>
 	void Play(string scene, bool hold)
