@@ -252,6 +252,12 @@ public static partial class Scenes
 		UButton("Canvas/CharactersMenu/BtnRight", ui.CharactersNavigateRight, ui.RefreshCharacterInfo);
 		UButton("Canvas/CharactersMenu/BtnBuy", ui.PurchaseCharacter, ui.RefreshCharacterInfo);
 		ui.UpgradesMenu = Window("Canvas/UpgradesMenu");
+		// An upgrade button's click shows the new levels after the UpgradePowerUP that UIManager adds at Start.
+		foreach (LevelManager.PowerUPVars p in level.PowerUP)
+		{
+			Button b = p.UpgradeButton;
+			Host.Wire(b.gameObject, () => { b.onClick.Invoke(); ui.RefreshUpgradesInfo(); });
+		}
 
 		ui.GoalsMenu = Window("Canvas/GoalsMenu");
 		ui.MissionUI = new UIManager.MissionUIVars[3];

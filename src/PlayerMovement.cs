@@ -829,7 +829,7 @@ public class PlayerMovement : MonoBehaviour {
 			   }
 			   other.gameObject.SetActive(false);
 			   for (int i = 0; i < Manager.PowerUP.Length; i++) {
-			   if (Manager.PowerUP[i].OneHitProtection == true && !Manager.PowerUP[i].Active) {
+			   if (Manager.PowerUP[i].OneHitProtection == true && Manager.PowerUP[i].Active) {
 			       Manager.PowerUP[i].Timer = -1;
 			   }
 			   }
@@ -840,6 +840,7 @@ public class PlayerMovement : MonoBehaviour {
 						gameObject.GetComponent<SpriteRenderer>().enabled = false;
 					}
              gameObject.GetComponent<Collider2D>().isTrigger = true;
+             gameObject.GetComponent<Rigidbody2D>().isKinematic = true;
                     GoingDown = true;
 					if (Animate) {
 							animator.SetBool("Idle", false);

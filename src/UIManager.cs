@@ -180,6 +180,14 @@ public class UIManager : MonoBehaviour
 
         Size = Screen.height / 6;
 
+        for (int i = 0; i < Players.Length; i++)
+        {
+            if (PlayerPrefs.GetInt("PlayerUnlocked" + i, 0) == 1)
+            {
+                Players[i].Unlocked = true;
+            }
+        }
+
         LoadPlayers();
 
         MenuID = 1;
@@ -1179,6 +1187,8 @@ public class UIManager : MonoBehaviour
     public void Play()
     {
         PlayerPrefs.SetInt("PlayerID", 0);
+        LoadPlayers();
+        Controller = Player.GetComponent<PlayerMovement>();
 
         ScoreCoinsObject.SetActive(true);
         Level.LoadCharacter();

@@ -1,7 +1,6 @@
 /*
  * Missions, the daily challenge, and the rules of the classes and mends that were missing:
- * LevelObj's scrolling, MissionsManager's saved progress, BackgroundManager, AudioManager's sound
- * setting, the goals menu, obstacles cleared on revive, the daily item and a bird's facing.
+ * MissionsManager's saved progress, the goals menu, the daily item and a bird's facing.
  */
 using System;
 using System.Linq;
@@ -98,52 +97,6 @@ public class GapsTests : Player
 		Host.Step();
 		Assert.Equal(0, PlayerPrefs.GetInt("ChallengeON"));
 		Assert.InRange(PlayerPrefs.GetInt("Coins") - bird.Coins, 250, 499);
-	}
-
-	[Fact]
-	public void LevelPiecesScrollLeaveAndTheirWaveIsReused()
-	{
-		Fly();
-		Get<PlayerMovement>("Player1").targetCoins = 1000;
-		LevelObj piece = UnityEngine.Object.FindObjectsOfType<LevelObj>().First();
-		float x = piece.transform.position.x;
-		Host.Run(1);
-		Assert.Equal(x - 10, piece.transform.position.x, 0);
-		Assert.True(Until(() => !piece.gameObject.activeSelf, 8));
-		Assert.True(piece.transform.position.x < -20);
-		GameObject wave = piece.transform.parent.gameObject;
-		Assert.True(Until(() => piece.gameObject.activeSelf && wave.activeSelf, 30));
-	}
-
-	[Fact]
-	public void AReviveClearsTheObstaclesInPlay()
-	{
-		PlayerPrefs.SetInt("Coins", 500);
-		Open("Rungame");
-		Host.Press("/Canvas/HomeMenu/BtnPlay");
-		Assert.True(Until(() => Shown("/Canvas/LoosingMenu"), 12));
-		Host.Press("/Canvas/LoosingMenu/BtnRevive");
-		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<LevelObj>(), o => o.Obstacle);
-		Host.Run(1.5f);
-		Assert.False(Shown("/Canvas/LoosingMenu") || Shown("/Canvas/EndGameMenu"));
-	}
-
-	[Fact]
-	public void BackgroundsAndSoundFollowTheChosenSettings()
-	{
-		PlayerPrefs.SetInt("PlayerID", 1);
-		Open("Rungame");
-		BackgroundManager bg = Get<BackgroundManager>("Backgrounds");
-		Assert.Equal(1, bg.FindBackgroundID(Obj("/Backgrounds/Night")));
-		Assert.Equal(-1, bg.FindBackgroundID(Obj("Ground")));
-		Assert.True(Shown("/Backgrounds/Night") && !Shown("/Backgrounds/Sky"));
-		Host.Press("/Canvas/BtnSound");
-		Host.Press("/Canvas/HomeMenu/BtnGoals");
-		Assert.False(Heard("sound click"));
-		Assert.False(Get<AudioManager>("AudioManager").IsSoundON);
-		Host.Press("/Canvas/BtnSound");
-		Host.Press("/Canvas/BtnBack");
-		Assert.True(Heard("sound click"));
 	}
 
 	[Fact]

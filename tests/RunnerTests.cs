@@ -166,7 +166,7 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void J29_ACharacterAndAnUpgradeAreBoughtForCoins()
+	public void J29_ACharacterAndAnUpgradeAreBoughtForCoinsAndPlayRunsTheFirstCharacter()
 	{
 		PlayerPrefs.SetInt("Coins", 400);
 		Open("Rungame");
@@ -185,11 +185,22 @@ public class RunnerTests : Player
 		Assert.StartsWith("Speed(upgrade: 1/4)", Says("SpeedInfo"));
 		Assert.Equal("100", Says("SpeedPrice"));
 		Host.Press("/Canvas/UpgradesMenu/BtnSpeed");
-		Host.Press("/Canvas/BtnBack");
-		Host.Press("/Canvas/HomeMenu/BtnUpgrades");
 		Assert.Equal("Speed(upgrade: 2/4): run twice as fast (6 seconds)", Says("SpeedInfo"));
 		Assert.Equal("200", Says("SpeedPrice"));
 		Assert.Equal(0, Pref("Coins"));
+
+		Host.Press("/Canvas/BtnBack");
+		Host.Press("/Canvas/HomeMenu/BtnPlay");
+		Host.Run(4.1f);
+		Assert.True(Heard("CountDown: 1") && !Shown("/Canvas/Game/CountDown"));
+		Assert.True(Shown("Player1") && !Shown("Player2"));
+		Assert.True(Until(() => Pref("Coins") > 0, 3));
+
+		Restart();
+		Open("Rungame");
+		Host.Press("/Canvas/HomeMenu/BtnCharacters");
+		Host.Press("/Canvas/CharactersMenu/BtnRight");
+		Assert.Equal("Equip", Says("BuyText"));
 	}
 
 	[Fact]
@@ -220,18 +231,57 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void Rule_TheRevivePriceDoublesWithEachRevive()
+	public void Rule_ARevivedRunnerLandsAndRunsOnAndEachReviveCostsTwiceTheLast()
 	{
 		PlayerPrefs.SetInt("Coins", 500);
-		Play("Flygame", false);
-		Assert.True(Until(() => Shown("/Canvas/LoosingMenu"), 4));
+		Play("Rungame", false);
+		float ground = Y("Player1");
+		Assert.True(Until(() => Shown("/Canvas/LoosingMenu"), 8));
 		Assert.Equal("100", Says("/Canvas/LoosingMenu/Price"));
+		Host.Run(2);
+		int coins = Pref("Coins");
 		Host.Press("/Canvas/LoosingMenu/BtnRevive");
-		Assert.Equal(400, Pref("Coins"));
-		Assert.True(Until(() => Shown("/Canvas/LoosingMenu"), 6));
+		Assert.Equal(coins - 100, Pref("Coins"));
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<LevelObj>(), o => o.Obstacle);
+		Host.Run(1.5f);
+		Assert.Equal(ground, Y("Player1"), 1);
+		Assert.True(Until(() => Pref("Coins") > coins - 100, 3));
+		Assert.True(Until(() => Shown("/Canvas/LoosingMenu"), 10));
 		Assert.Equal("200", Says("/Canvas/LoosingMenu/Price"));
+		coins = Pref("Coins");
 		Host.Press("/Canvas/LoosingMenu/BtnRevive");
-		Assert.Equal(200, Pref("Coins"));
+		Assert.Equal(coins - 200, Pref("Coins"));
+	}
+
+	[Fact]
+	public void Rule_AShieldEndsWithTheHitItTakesAndTheNextHitKills()
+	{
+		Play("Rungame", false);
+		LevelManager level = Get<LevelManager>("LevelManager");
+		UnityEngine.Object.Instantiate(level.PowerUP[1].Obj, Obj("Player1").transform.position, Quaternion.identity);
+		Host.Step();
+		Assert.True(level.OneHitProtectionON);
+		Assert.True(Until(() => Heard("sound obstacle"), 5));
+		Host.Step();
+		Assert.False(level.OneHitProtectionON);
+		Assert.True(Until(() => Heard("sound death"), 8));
+		Assert.Equal(1, Sounds("obstacle"));
+	}
+
+	[Fact]
+	public void Rule_CoinsPulledByTheMagnetScrollOffWhenItEndsAndTheirWaveIsReused()
+	{
+		Play("Flygame", true);
+		Get<PlayerMovement>("Player1").targetCoins = 1000;
+		LevelManager level = Get<LevelManager>("LevelManager");
+		UnityEngine.Object.Instantiate(level.PowerUP[3].Obj, Obj("Player1").transform.position, Quaternion.identity);
+		LevelObj pulled = null;
+		Assert.True(Until(() => (pulled = UnityEngine.Object.FindObjectsOfType<LevelObj>().FirstOrDefault(o => o.Stop)) != null, 5));
+		Assert.True(Until(() => !level.CoinMagnetON, 6));
+		GameObject wave = pulled.transform.parent.gameObject;
+		Assert.True(Until(() => !pulled.gameObject.activeSelf, 4));
+		Assert.True(Until(() => pulled.gameObject.activeSelf && wave.activeSelf, 30));
+		Assert.Equal(3, Engine.AllObjects().Count(g => g.GetComponent<WaveSettings>() != null));
 	}
 
 	[Fact]
