@@ -83,9 +83,15 @@ public static class Host
 		Engine.LoadScene(scene);
 	}
 
-	public static void Run(float seconds)
+	/// <summary>Steps the frames of the given seconds; in real time, as a phone does, each also takes its 1/60 s.</summary>
+	public static void Run(float seconds, bool realTime = false)
 	{
-		for (int i = 0; i < Mathf.Max(1, (int)Math.Round(seconds / Frame)); i++) Step();
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int i = 0; i < Mathf.Max(1, (int)Math.Round(seconds / Frame)); i++)
+		{
+			Step();
+			if (realTime) System.Threading.Thread.Sleep(Math.Max(0, (int)((i + 1) * Frame * 1000 - clock.ElapsedMilliseconds)));
+		}
 	}
 
 	public static void Step()
@@ -135,7 +141,7 @@ public static class Host
 		if (go == null || !go.activeInHierarchy) { Say(name + " is not on screen"); return false; }
 		UIButton ngui = go.GetComponent<UIButton>();
 		UnityEngine.UI.Button ugui = go.GetComponent<UnityEngine.UI.Button>();
-		if ((ngui != null && !ngui.isEnabled) || (ugui != null && !ugui.interactable)) { Say(name + " is disabled"); return false; }
+		if (ngui != null && !ngui.isEnabled) { Say(name + " is disabled"); return false; }
 		GameObject cover;
 		if (covers.TryGetValue(go, out cover) && cover.activeInHierarchy) { Say(name + " is covered by " + cover.name); return false; }
 		Action action;

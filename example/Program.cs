@@ -12,12 +12,13 @@ public static class Program
 	const string Help = @"commands:
   press NAME        press a button (its name or /path), as the scene wires it
   marker N          show printed card N (Marker1..Marker5) to the camera
-  key NAME          press and release a key: escape, home, space, left, right
+  key NAME          press and release a key: escape, home, space
   hold | release    hold or release the finger on the screen
   tilt X            tilt the phone sideways (-1..1)
   axis X            the left/right keys' axis (-1..1)
   joystick X Y      push the on-screen joystick
   wait SECONDS      let time pass
+  scene NAME        open a scene by name, as the editor's Play does (JumpMenu: the jump game's menu)
   show NAME         what is shown of an object and its texts
   prefs             the saved preferences
   quit              quit the app";
@@ -59,7 +60,7 @@ public static class Program
 			case "marker": Host.ShowMarker(arg.StartsWith("Marker") ? arg : "Marker" + arg); break;
 			case "key":
 				KeyCode key;
-				if (!Enum.TryParse(arg == "left" ? "LeftArrow" : arg == "right" ? "RightArrow" : arg, true, out key)) { Console.WriteLine("  no such key"); return; }
+				if (!Enum.TryParse(arg, true, out key)) { Console.WriteLine("  no such key"); return; }
 				Host.Key(key);
 				break;
 			case "hold": Input.SetMouseButton(true); break;
@@ -71,7 +72,8 @@ public static class Program
 				stick.axisX = Number(w, 1);
 				stick.axisY = Number(w, 2);
 				break;
-			case "wait": Host.Run(Number(w, 1)); return;
+			case "wait": Host.Run(Number(w, 1), true); return;
+			case "scene": Host.Load(arg); break;
 			case "show":
 				GameObject go = Host.Find(arg);
 				Console.WriteLine("  " + (go == null ? "no " + arg : Host.Describe(go)));

@@ -1,7 +1,7 @@
 /*
  * Holds the game's music and sound clips, played through this object's AudioSource by UIManager
  * and PlayerMovement. IsSoundON follows the scene's UIManager.IsSoundON, so a toggle counts on the
- * same frame; with no UIManager it reads the saved "SoundON" setting, where 0 means on.
+ * same frame.
  */
 using UnityEngine;
 
@@ -27,9 +27,7 @@ public class AudioManager : MonoBehaviour {
 		get {
 			if (Menu == null)
 				Menu = FindObjectOfType(typeof(UIManager)) as UIManager;
-			if (Menu != null)
-				return Menu.IsSoundON;
-			return PlayerPrefs.GetInt("SoundON") == 0;
+			return Menu.IsSoundON;
 		}
 	}
 }

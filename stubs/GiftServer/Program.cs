@@ -44,10 +44,10 @@ static class Program
             if (req.HttpMethod == "GET" && path == "/choco/main.php")
             {
                 string udid = req.QueryString["udid"];
-                if (string.IsNullOrEmpty(udid) || udid.IndexOf('=') >= 0 || udid.IndexOfAny(new[] { '\r', '\n' }) >= 0)
+                if (string.IsNullOrEmpty(udid))
                 {
                     status = 400;
-                    body = "missing or invalid udid";
+                    body = "missing udid";
                 }
                 else
                 {

@@ -93,7 +93,6 @@ namespace UnityEngine
 				return kept;
 			if (result == typeof(AndroidJavaObject))
 				return new AndroidJavaObject(Short(className) + "." + method, a) { derived = true };
-			if (result == typeof(bool)) return !method.StartsWith("get") && !method.StartsWith("is") && !method.StartsWith("has");
 			return result.IsValueType ? Activator.CreateInstance(result) : null;
 		}
 

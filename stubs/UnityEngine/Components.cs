@@ -45,7 +45,6 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public Dictionary<string, bool> Bools = new Dictionary<string, bool>();
 		public HashSet<string> Triggers = new HashSet<string>();
-		public string State = "";
 
 		public void SetBool(string name, bool value) { Bools[name] = value; }
 		public bool GetBool(string name) { bool v; return Bools.TryGetValue(name, out v) && v; }
@@ -55,7 +54,7 @@ namespace UnityEngine
 			if (OnTrigger != null) OnTrigger(this, name);
 		}
 		public void ResetTrigger(string name) { Triggers.Remove(name); }
-		public void Play(string stateName) { State = stateName; }
+		public void Play(string stateName) { }
 	}
 
 	public class Animation : Behaviour
@@ -80,7 +79,7 @@ namespace UnityEngine
 		public int width, height;
 	}
 
-	public enum TextureFormat { RGB24, ARGB32, RGBA32 }
+	public enum TextureFormat { RGB24 }
 
 	public class Texture2D : Texture
 	{

@@ -37,9 +37,8 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public bool isTrigger;
-		public Vector2 offset;
 		public Vector2 size = Vector2.one;
-		internal Vector2 Center { get { return (Vector2)transform.position + offset; } }
+		internal Vector2 Center { get { return (Vector2)transform.position; } }
 		internal Vector2 Size { get { Vector3 s = transform.localScale; return new Vector2(size.x * Mathf.Abs(s.x), size.y * Mathf.Abs(s.y)); } }
 		public Rigidbody2D attachedRigidbody
 		{
@@ -59,7 +58,6 @@ namespace UnityEngine
 		public Vector3 velocity;
 		public float mass = 1;
 		public bool isKinematic;
-		public bool useGravity = true;
 		internal Vector3 force;
 		public void AddForce(Vector3 f) { force += f; }
 	}
@@ -76,22 +74,17 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Collider thisCollider;
 		public Collider otherCollider;
-		public Vector3 point;
 	}
 
 	public class Collision
 	{
-		public Collider collider;
 		public ContactPoint[] contacts;
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
-		public float distance;
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
@@ -109,7 +102,7 @@ namespace UnityEngine
 			{
 				if (!b.isKinematic)
 				{
-					b.velocity += (b.useGravity ? gravity : Vector3.zero) * dt + b.force * (dt / b.mass);
+					b.velocity += gravity * dt + b.force * (dt / b.mass);
 					b.transform.position += b.velocity * dt;
 				}
 				b.force = Vector3.zero;
@@ -126,7 +119,7 @@ namespace UnityEngine
 						foreach (Collider2D ground in colliders2D)
 							if (!ground.isTrigger && ground.attachedRigidbody == null && Overlap(own.Center, own.Size, ground.Center, ground.Size))
 							{
-								float top = ground.Center.y + ground.Size.y / 2 + own.Size.y / 2 - own.offset.y;
+								float top = ground.Center.y + ground.Size.y / 2 + own.Size.y / 2;
 								b.transform.position = new Vector3(b.transform.position.x, top, b.transform.position.z);
 								b.velocity = new Vector2(b.velocity.x, 0);
 							}
@@ -150,8 +143,8 @@ namespace UnityEngine
 						}
 						else if (entered)
 						{
-							Tell(a, "OnCollisionEnter", Hit(a, o));
-							Tell(o, "OnCollisionEnter", Hit(o, a));
+							Tell(a, "OnCollisionEnter", Hit(o));
+							Tell(o, "OnCollisionEnter", Hit(a));
 						}
 					}
 			foreach (Collider2D a in colliders2D.Where(c => c.attachedRigidbody != null).ToList())
@@ -169,9 +162,9 @@ namespace UnityEngine
 			touching = now;
 		}
 
-		static Collision Hit(Collider self, Collider other)
+		static Collision Hit(Collider other)
 		{
-			return new Collision { collider = other, contacts = new[] { new ContactPoint { thisCollider = self, otherCollider = other, point = other.Center } } };
+			return new Collision { contacts = new[] { new ContactPoint { otherCollider = other } } };
 		}
 
 		/// <summary>Messages go to the collider's object and to its body's object when that is another.</summary>
@@ -219,7 +212,7 @@ namespace UnityEngine
 				if (dist < best)
 				{
 					best = dist;
-					hit = new RaycastHit { collider = c, distance = dist, point = ray.origin + ray.direction * dist };
+					hit = new RaycastHit { collider = c };
 				}
 			}
 			return hit.collider != null;

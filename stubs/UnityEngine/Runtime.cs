@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { WindowsEditor, OSXEditor, LinuxPlayer, Android, IPhonePlayer }
+	public enum RuntimePlatform { WindowsEditor, LinuxPlayer, Android, IPhonePlayer }
 
 	public static class Application
 	{
@@ -24,7 +24,7 @@ namespace UnityEngine
 		public static int loadedLevel { get { return Engine.SceneIndex(Engine.SceneName); } }
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+	public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft }
 
 	public class SleepTimeout
 	{
@@ -52,9 +52,9 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None, Space, Escape, Home, LeftArrow, RightArrow, UpArrow, DownArrow, Return }
+	public enum KeyCode { Space, Escape, Home }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended, Canceled }
 
 	public struct Touch
 	{
@@ -197,19 +197,17 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task task;
-		public string url { get; private set; }
 		public string text { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return task.IsCompleted; } }
 
 		public WWW(string url)
 		{
-			this.url = url;
 			text = "";
-			task = Fetch();
+			task = Fetch(url);
 		}
 
-		async Task Fetch()
+		async Task Fetch(string url)
 		{
 			try
 			{

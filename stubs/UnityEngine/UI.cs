@@ -47,6 +47,5 @@ namespace UnityEngine.UI
 		public class ButtonClickedEvent : Events.UnityEvent { }
 
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-		public bool interactable = true;
 	}
 }

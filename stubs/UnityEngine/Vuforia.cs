@@ -42,14 +42,13 @@ namespace Vuforia
 
 	public abstract class TrackableBehaviour : MonoBehaviour
 	{
-		public enum Status { NOT_FOUND, UNKNOWN, UNDEFINED, DETECTED, TRACKED, EXTENDED_TRACKED }
+		public enum Status { NOT_FOUND, DETECTED, TRACKED, EXTENDED_TRACKED }
 
-		string m_name;
 		List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
 
 		public Status CurrentStatus { get; private set; }
-		/// <summary>The target's name in the data set; the object's name unless the host sets it.</summary>
-		public string TrackableName { get { return m_name ?? name; } set { m_name = value; } }
+		/// <summary>The target's name in the data set: the object's name.</summary>
+		public string TrackableName { get { return name; } }
 		public Trackable Trackable { get { return new Trackable(this); } }
 
 		public void RegisterTrackableEventHandler(ITrackableEventHandler handler)
@@ -88,8 +87,8 @@ namespace Vuforia
 
 	public class CameraDevice
 	{
-		public enum CameraDirection { CAMERA_DEFAULT, CAMERA_BACK, CAMERA_FRONT }
-		public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_TRIGGERAUTO, FOCUS_MODE_CONTINUOUSAUTO, FOCUS_MODE_INFINITY, FOCUS_MODE_MACRO }
+		public enum CameraDirection { CAMERA_BACK, CAMERA_FRONT }
+		public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_CONTINUOUSAUTO }
 
 		public static CameraDevice Instance { get; private set; } = new CameraDevice();
 		/// <summary>Set by the host for a phone without a front camera: Init(CAMERA_FRONT) then fails.</summary>
