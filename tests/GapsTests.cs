@@ -21,14 +21,6 @@ public class GapsTests : Player
 		Host.Step();
 	}
 
-	void Fly()
-	{
-		Open("Flygame");
-		Input.SetMouseButton(true);
-		Host.Press("/Canvas/HomeMenu/BtnPlay");
-		Host.Run(4.1f);
-	}
-
 	[Fact]
 	public void GoalsMenuListsTheMissionAndABoughtGoalIsDone()
 	{
@@ -60,7 +52,7 @@ public class GapsTests : Player
 		PlayerPrefs.SetInt("Mission1Goal2", 1);
 		PlayerPrefs.SetInt("Mission2Goal2", 1);
 		PlayerPrefs.SetInt("MissionPlayGames", 4);
-		Fly();
+		Play("Flygame", true);
 		Assert.Equal(1, PlayerPrefs.GetInt("Mission3Goal2"));
 		Assert.True(Shown("/Canvas/Notification"));
 		Assert.Equal("Play a total of 5 games.", Says("/Canvas/Notification/Message"));
@@ -87,7 +79,7 @@ public class GapsTests : Player
 
 		PlayerPrefs.SetInt("ArmorAmount", 1);
 		PlayerPrefs.SetInt("ArmorTime", 600);
-		Fly();
+		Play("Flygame", true);
 		PlayerMovement bird = Get<PlayerMovement>("Player1");
 		bird.targetCoins = 1000;
 		Host.Press("/Canvas/Game/BtnPowerUP1");

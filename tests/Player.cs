@@ -29,6 +29,15 @@ public abstract class Player : IDisposable
 		Host.Run(0.1f);
 	}
 
+	/// <summary>Opens a runner scene, holds the finger or not, presses Play and waits out the countdown.</summary>
+	protected void Play(string scene, bool hold)
+	{
+		Open(scene);
+		Input.SetMouseButton(hold);
+		Host.Press("/Canvas/HomeMenu/BtnPlay");
+		Host.Run(4.1f);
+	}
+
 	protected static GameObject Obj(string name) { return Host.Find(name); }
 	protected static T Get<T>(string name) where T : class { return Host.Find(name).GetComponent<T>(); }
 	protected static bool Shown(string name) { GameObject go = Host.Find(name); return go != null && go.activeInHierarchy; }

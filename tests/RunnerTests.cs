@@ -14,15 +14,6 @@ public class RunnerTests : Player
 	static int Pref(string key) { return PlayerPrefs.GetInt(key); }
 	static int Sounds(string clip) { return Get<AudioSource>("AudioManager").OneShots.Count(c => c.name == clip); }
 
-	/// <summary>Opens the game, holds the finger or not, presses Play and waits out the countdown.</summary>
-	void Play(string scene, bool hold)
-	{
-		Open(scene);
-		Input.SetMouseButton(hold);
-		Host.Press("/Canvas/HomeMenu/BtnPlay");
-		Host.Run(4.1f);
-	}
-
 	[Fact]
 	public void J20_MenuRollsTheChallengeDayOverAndTogglesSoundAndMusic()
 	{
