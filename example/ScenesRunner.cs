@@ -49,8 +49,8 @@ public static partial class Scenes
 		audio.HighScoreSound = Clip("highScore");
 		audio.CoinSound = audio.MainCoinSound = Clip("coin");
 		audio.PowerUPSound = audio.MainPowerUPSound = Clip("powerUp");
-		audio.DeathSound = Clip("death");
-		audio.ReviveSound = Clip("revive");
+		audio.DeathSound = audio.MainDeathSound = Clip("death");
+		audio.ReviveSound = audio.MainReviveSound = Clip("revive");
 		audio.ObstacleSound = Clip("obstacle");
 		audio.GoalSound = Clip("goal");
 

@@ -17,7 +17,9 @@ public class AudioManager : MonoBehaviour {
 	public AudioClip PowerUPSound;
 	public AudioClip MainPowerUPSound;
 	public AudioClip DeathSound;
+	public AudioClip MainDeathSound;
 	public AudioClip ReviveSound;
+	public AudioClip MainReviveSound;
 	public AudioClip ObstacleSound;
 	public AudioClip GoalSound;
 

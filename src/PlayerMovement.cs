@@ -115,10 +115,12 @@ public class PlayerMovement : MonoBehaviour {
 		
 	// Use this for initialization
 	void Awake () {
+			if (PlayerPrefs.GetInt("ChallengeDateDay", -1) == -1) {
 			PlayerPrefs.SetInt("ChallengeDay", 1);
 			PlayerPrefs.SetInt("ChallengeRewardDay", 1);
 			PlayerPrefs.SetInt("ChallengeItems", 0);
 			PlayerPrefs.SetInt("ChallengeON", 1);
+			}
 			if (Bubble) {
 			   Bubble.active = false;
 			}
@@ -589,7 +591,7 @@ public class PlayerMovement : MonoBehaviour {
 					PlayerPrefs.SetInt("Mission" + ID + "Goal" + GoalManager.MissionID, 1);
 				}
 
-				  if ((GoalManager.Missions[GoalManager.MissionID].Goal[i].BeatScore != 0) && (Coins > PlayerPrefs.GetInt("HighScore", 0))) {
+				  if ((GoalManager.Missions[GoalManager.MissionID].Goal[i].BeatScore != 0) && NewHighScore) {
 				    GoalManager.Missions[GoalManager.MissionID].Goal[i].Unlocked = true;
 				    MissionMsg.text = "Beat your own best score.";
 				   MissionTimer = 3;
@@ -762,6 +764,12 @@ public class PlayerMovement : MonoBehaviour {
              Coins += Manager.CoinMultiplier;
 		   PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins", 0) + Manager.CoinMultiplier);
 		   
+		   if (PlayerPrefs.GetInt("HighScore", 0) < Coins) {
+		   PlayerPrefs.SetInt("HighScore", Coins);
+		   NewHighScore = true;
+		   AnnounceScore = true;
+		   }
+
 		   PlayerPrefs.SetInt("MissionTotalCoins", PlayerPrefs.GetInt("MissionTotalCoins", 0) + Manager.CoinMultiplier);
 		   PlayerPrefs.SetInt("TotalCoins", PlayerPrefs.GetInt("TotalCoins", 0) + Manager.CoinMultiplier);
              }

@@ -392,7 +392,7 @@ public class UIManager : MonoBehaviour
         }
         else
         {
-            AudioScript.DeathSound = AudioScript.DeathSound;
+            AudioScript.DeathSound = AudioScript.MainDeathSound;
         }
 
         if (Players[PlayerPrefs.GetInt("PlayerID", 0)].ReviveSound != null)
@@ -401,7 +401,7 @@ public class UIManager : MonoBehaviour
         }
         else
         {
-            AudioScript.ReviveSound = AudioScript.ReviveSound;
+            AudioScript.ReviveSound = AudioScript.MainReviveSound;
         }
     }
 
@@ -1159,34 +1159,33 @@ public class UIManager : MonoBehaviour
         if (PlayerPrefs.GetInt("ChallengeItems", 0) == 0)
         {
             ChallengeItem1UI.color = new Color(ChallengeItem1UI.color.r, ChallengeItem1UI.color.g, ChallengeItem1UI.color.b, 0.5f);
-            ChallengeItem2UI.color = new Color(ChallengeItem1UI.color.r, ChallengeItem1UI.color.g, ChallengeItem1UI.color.b, 0.5f);
-            ChallengeItem3UI.color = new Color(ChallengeItem1UI.color.r, ChallengeItem1UI.color.g, ChallengeItem1UI.color.b, 0.5f);
+            ChallengeItem2UI.color = new Color(ChallengeItem2UI.color.r, ChallengeItem2UI.color.g, ChallengeItem2UI.color.b, 0.5f);
+            ChallengeItem3UI.color = new Color(ChallengeItem3UI.color.r, ChallengeItem3UI.color.g, ChallengeItem3UI.color.b, 0.5f);
         }
 
         if (PlayerPrefs.GetInt("ChallengeItems", 0) == 1)
         {
             ChallengeItem1UI.color = new Color(ChallengeItem1UI.color.r, ChallengeItem1UI.color.g, ChallengeItem1UI.color.b, 1f);
-            ChallengeItem2UI.color = new Color(ChallengeItem1UI.color.r, ChallengeItem1UI.color.g, ChallengeItem1UI.color.b, 0.5f);
-            ChallengeItem3UI.color = new Color(ChallengeItem1UI.color.r, ChallengeItem1UI.color.g, ChallengeItem1UI.color.b, 0.5f);
+            ChallengeItem2UI.color = new Color(ChallengeItem2UI.color.r, ChallengeItem2UI.color.g, ChallengeItem2UI.color.b, 0.5f);
+            ChallengeItem3UI.color = new Color(ChallengeItem3UI.color.r, ChallengeItem3UI.color.g, ChallengeItem3UI.color.b, 0.5f);
         }
         if (PlayerPrefs.GetInt("ChallengeItems", 0) == 2)
         {
             ChallengeItem1UI.color = new Color(ChallengeItem1UI.color.r, ChallengeItem1UI.color.g, ChallengeItem1UI.color.b, 1f);
-            ChallengeItem2UI.color = new Color(ChallengeItem1UI.color.r, ChallengeItem1UI.color.g, ChallengeItem1UI.color.b, 1f);
-            ChallengeItem3UI.color = new Color(ChallengeItem1UI.color.r, ChallengeItem1UI.color.g, ChallengeItem1UI.color.b, 0.5f);
+            ChallengeItem2UI.color = new Color(ChallengeItem2UI.color.r, ChallengeItem2UI.color.g, ChallengeItem2UI.color.b, 1f);
+            ChallengeItem3UI.color = new Color(ChallengeItem3UI.color.r, ChallengeItem3UI.color.g, ChallengeItem3UI.color.b, 0.5f);
         }
         if (PlayerPrefs.GetInt("ChallengeItems", 0) == 3)
         {
             ChallengeItem1UI.color = new Color(ChallengeItem1UI.color.r, ChallengeItem1UI.color.g, ChallengeItem1UI.color.b, 1f);
-            ChallengeItem2UI.color = new Color(ChallengeItem1UI.color.r, ChallengeItem1UI.color.g, ChallengeItem1UI.color.b, 1f);
-            ChallengeItem3UI.color = new Color(ChallengeItem1UI.color.r, ChallengeItem1UI.color.g, ChallengeItem1UI.color.b, 1f);
+            ChallengeItem2UI.color = new Color(ChallengeItem2UI.color.r, ChallengeItem2UI.color.g, ChallengeItem2UI.color.b, 1f);
+            ChallengeItem3UI.color = new Color(ChallengeItem3UI.color.r, ChallengeItem3UI.color.g, ChallengeItem3UI.color.b, 1f);
         }
     }
     #endregion
     #region Challenge->Game
     public void Play()
     {
-        PlayerPrefs.SetInt("PlayerID", 0);
         LoadPlayers();
         Controller = Player.GetComponent<PlayerMovement>();
 

@@ -66,6 +66,19 @@ public class GapsTests : Player
 	}
 
 	[Fact]
+	public void BeatingTheBestScoreReachesItsGoal()
+	{
+		PlayerPrefs.SetInt("HighScore", 2);
+		Open("Rungame");
+		Get<MissionsManager>("MissionsManager").Missions[0].Goal[0] = new MissionsManager.GoalVars { BeatScore = 1 };
+		Host.Press("/Canvas/HomeMenu/BtnPlay");
+		Assert.True(Until(() => Get<PlayerMovement>("Player1").Coins > 2, 10));
+		Host.Step();
+		Assert.Equal(1, PlayerPrefs.GetInt("Mission1Goal0"));
+		Assert.True(Heard("Message: Beat your own best score."));
+	}
+
+	[Fact]
 	public void ThreeDailyItemsFoundPayTheDaysReward()
 	{
 		Open("Flygame");
@@ -77,9 +90,11 @@ public class GapsTests : Player
 		Host.Press("/Canvas/HomeMenu/BtnChallenge");
 		Assert.Equal("Day 1: 3/3 - All daily items found!", Says("/Canvas/ChallengeMenu/Status"));
 
+		PlayerPrefs.SetInt("ChallengeItems", 2);
 		PlayerPrefs.SetInt("ArmorAmount", 1);
 		PlayerPrefs.SetInt("ArmorTime", 600);
 		Play("Flygame", true);
+		Assert.Equal(2, PlayerPrefs.GetInt("ChallengeItems"));
 		PlayerMovement bird = Get<PlayerMovement>("Player1");
 		bird.targetCoins = 1000;
 		Host.Press("/Canvas/Game/BtnPowerUP1");

@@ -157,7 +157,7 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void J29_ACharacterAndAnUpgradeAreBoughtForCoinsAndPlayRunsTheFirstCharacter()
+	public void J29_ACharacterAndAnUpgradeAreBoughtForCoinsAndPlayRunsTheEquippedOne()
 	{
 		PlayerPrefs.SetInt("Coins", 400);
 		Open("Rungame");
@@ -184,14 +184,16 @@ public class RunnerTests : Player
 		Host.Press("/Canvas/HomeMenu/BtnPlay");
 		Host.Run(4.1f);
 		Assert.True(Heard("CountDown: 1") && !Shown("/Canvas/Game/CountDown"));
-		Assert.True(Shown("Player1") && !Shown("Player2"));
+		Assert.True(Shown("Player2") && !Shown("Player1"));
 		Assert.True(Until(() => Pref("Coins") > 0, 3));
+		Assert.Equal(1, Pref("PlayerID"));
 
 		Restart();
 		Open("Rungame");
 		Host.Press("/Canvas/HomeMenu/BtnCharacters");
-		Host.Press("/Canvas/CharactersMenu/BtnRight");
 		Assert.Equal("Equip", Says("BuyText"));
+		Host.Press("/Canvas/CharactersMenu/BtnRight");
+		Assert.Equal("Equipped", Says("BuyText"));
 	}
 
 	[Fact]
