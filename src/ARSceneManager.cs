@@ -627,6 +627,7 @@ public class ARSceneManager : MonoBehaviour
 
 		this.GetComponent<AudioSource>().PlayOneShot(screenshotsound);
 
+		Destroy(Global.texTempImage);
 		Global.texTempImage = captureTexture;
 
 		this.goUI.SetActive(true);
@@ -660,7 +661,7 @@ public class ARSceneManager : MonoBehaviour
 	/// <summary>
 	/// Asks Android to index the file. It tries a media-mounted broadcast first, then on an
 	/// exception a media-scanner broadcast for the single file, then a static gallery call repeated
-	/// until it returns true.
+	/// every half second in a coroutine until it returns true.
 	/// </summary>
 	public void RefreshPicture (string RefreshPath)
 	{
@@ -686,10 +687,14 @@ public class ARSceneManager : MonoBehaviour
 			catch (System.Exception)
 			{
 				AndroidJavaClass jc = new AndroidJavaClass("com.ryanwebb.androidscreenshot.MainActivity");       
-				while (!bsuccess)
+				StartCoroutine(AddToGallery());
+				IEnumerator AddToGallery()
 				{
-					bsuccess = jc.CallStatic<bool>("addImageToGallery", new object[1] { RefreshPath });
-					StartCoroutine(Wait(.5f));
+					while (!bsuccess)
+					{
+						bsuccess = jc.CallStatic<bool>("addImageToGallery", new object[1] { RefreshPath });
+						yield return StartCoroutine(Wait(.5f));
+					}
 				}
 			}
 		}
@@ -732,7 +737,7 @@ public class ARSceneManager : MonoBehaviour
 		AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + destination);
 
 		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
-		intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+		intentObject.Call<AndroidJavaObject>("setType", "image/png");
 		
 		AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");

@@ -1,7 +1,8 @@
 /*
  * Exposes static SetText and GetText that route through one IBoard instance. The first call
- * creates an AndroidBoard, which calls static setText and getText on a Java class through
- * AndroidJavaClass. EditorBoard offers the same interface over GUIUtility.systemCopyBuffer.
+ * creates an AndroidBoard on Android, else an EditorBoard. AndroidBoard calls static setText and
+ * getText on a Java class through AndroidJavaClass; EditorBoard offers the same interface over
+ * GUIUtility.systemCopyBuffer.
  */
 using UnityEngine;
 
@@ -22,7 +23,7 @@ public class UniClipboard {
             // The instance is created lazily and then reused for every later clipboard call.
             if( _board == null )
             {
-                _board = new AndroidBoard();
+                _board = Application.platform == RuntimePlatform.Android ? (IBoard)new AndroidBoard() : new EditorBoard();
             }
             return _board;
         }

@@ -105,6 +105,14 @@ public class OutsideTests : Player
 		Get<MxGameUI>("/MainScript").GiftBtnClicked(null);
 		Host.Press("/GiftWnd/BtnCopy");
 		Assert.Equal("J3M6P9Q", UniClipboard.GetText());
+
+		Restart();
+		Application.platform = RuntimePlatform.WindowsEditor;
+		Global.giftcode = "W4E8N2C";
+		Open("Flygame");
+		Host.Press("/Canvas/HomeMenu/BtnGift");
+		Host.Press("/Canvas/GiftWnd/BtnCopy");
+		Assert.Equal("W4E8N2C", GUIUtility.systemCopyBuffer);
 	}
 
 	[Fact]
@@ -124,7 +132,7 @@ public class OutsideTests : Player
 			Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(photo).Take(4).ToArray());
 			Assert.Contains(AndroidJavaObject.Calls, c => c.Contains("sendBroadcast") && c.Contains("MEDIA_MOUNTED") && c.Contains("capture_"));
 			Host.Press("BtnShare");
-			Assert.Contains(AndroidJavaObject.Calls, c => c.Contains("startActivity") && c.Contains("android.intent.action.SEND") && c.Contains("image/jpeg") && c.Contains("file://mnt/sdcard/DCIM//capture_"));
+			Assert.Contains(AndroidJavaObject.Calls, c => c.Contains("startActivity") && c.Contains("android.intent.action.SEND") && c.Contains("image/png") && c.Contains("file://mnt/sdcard/DCIM//capture_"));
 			Host.Press("CaptureUI/BtnClose");
 			Assert.False(Shown("CaptureUI"));
 		}

@@ -288,7 +288,8 @@ namespace UnityEngine
 				RemoveRoot(go);
 				return;
 			}
-			Component comp = (Component)obj;
+			Component comp = obj as Component;
+			if (comp == null) { obj.destroyed = true; return; }
 			MonoBehaviour mb = comp as MonoBehaviour;
 			if (mb != null && mb.awoken)
 			{
