@@ -135,6 +135,7 @@ public class MxButton : MonoBehaviour
     void UpdateScale(float p_updatedValue)
     {
         m_scaleValue = p_updatedValue;
+        m_buttonSprite.scale = new Vector2(p_updatedValue, p_updatedValue);
     }
 
     void CheckClick()
