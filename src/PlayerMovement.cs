@@ -764,12 +764,6 @@ public class PlayerMovement : MonoBehaviour {
              Coins += Manager.CoinMultiplier;
 		   PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins", 0) + Manager.CoinMultiplier);
 		   
-		   if (PlayerPrefs.GetInt("HighScore", 0) < Coins) {
-		   PlayerPrefs.SetInt("HighScore", Coins);
-		   NewHighScore = true;
-		   AnnounceScore = true;
-		   }
-
 		   PlayerPrefs.SetInt("MissionTotalCoins", PlayerPrefs.GetInt("MissionTotalCoins", 0) + Manager.CoinMultiplier);
 		   PlayerPrefs.SetInt("TotalCoins", PlayerPrefs.GetInt("TotalCoins", 0) + Manager.CoinMultiplier);
              }
@@ -777,15 +771,14 @@ public class PlayerMovement : MonoBehaviour {
 		   Coins++;
 		   PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins", 0) + 1);
 		   
+		   PlayerPrefs.SetInt("MissionTotalCoins", PlayerPrefs.GetInt("MissionTotalCoins", 0) + 1);
+		   PlayerPrefs.SetInt("TotalCoins", PlayerPrefs.GetInt("TotalCoins", 0) + 1);
+             }
 		   if (PlayerPrefs.GetInt("HighScore", 0) < Coins) {
 		   PlayerPrefs.SetInt("HighScore", Coins);
 		   NewHighScore = true;
 		   AnnounceScore = true;
 		   }
-
-		   PlayerPrefs.SetInt("MissionTotalCoins", PlayerPrefs.GetInt("MissionTotalCoins", 0) + 1);
-		   PlayerPrefs.SetInt("TotalCoins", PlayerPrefs.GetInt("TotalCoins", 0) + 1);
-             }
 			   }
 	   else if (other.gameObject.GetComponent<LevelObj>().DailyItem == true) {
 	   
