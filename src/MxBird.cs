@@ -12,7 +12,7 @@ public class MxBird : MonoBehaviour
 
     public void Awake()
     {
-        this.m_transform = base.transform;
+        this.m_transform = transform;
         this.m_sprite = GetComponent<exSprite>();
         this.m_collider = GetComponent<Collider>();
         this.m_playerController = GameObject.FindWithTag("Player").GetComponent<MxPlayerController>();

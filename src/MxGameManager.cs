@@ -233,7 +233,7 @@ public class MxGameManager : MonoBehaviour
 	    {
 		    m_platforms[i] = Instantiate(m_platformPrefab, new Vector3(0, 0, 10), Quaternion.identity) as GameObject;
 		    m_platforms[i].SetActive(false);
-		    m_platformsComponent[i] = m_platforms[i].GetComponent<MxPlatform>() as MxPlatform;
+		    m_platformsComponent[i] = m_platforms[i].GetComponent<MxPlatform>();
 	    }
     }
     
@@ -246,7 +246,7 @@ public class MxGameManager : MonoBehaviour
 	    {
 		    m_fruits[i] = Instantiate(m_fruitPrefab, new Vector3(0, 0, 9), Quaternion.identity) as GameObject;
 		    m_fruits[i].SetActive(false);
-		    m_fruitsComponent[i] = m_fruits[i].GetComponent<MxFruit>() as MxFruit;
+		    m_fruitsComponent[i] = m_fruits[i].GetComponent<MxFruit>();
 	    }
     }
     

@@ -59,7 +59,7 @@ public class MxGameUI : MonoBehaviour {
 
 		for(int k = 0; k < 3; k++) {
 			m_displayAcornSprites[k] = GameObject.Find("/UI/DisplayAcorn/DisplayAcorn" + (k + 1)).
-			GetComponent<exSprite>() as exSprite;
+			GetComponent<exSprite>();
 		}
 
 		m_acornIndex = new int[2];
@@ -75,7 +75,7 @@ public class MxGameUI : MonoBehaviour {
 		m_playerController = GameObject.FindWithTag("Player").GetComponent<MxPlayerController>();
 
 		MxAudioManager.SetMusicVolume(0.5f);
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 
 	public void Start () {
@@ -138,7 +138,7 @@ public class MxGameUI : MonoBehaviour {
 		m_btnExit.gameObject.SetActive(true);
 
 		MxGlobalVar.isPause = true;
-		Screen.sleepTimeout = (int)SleepTimeout.SystemSetting;
+		Screen.sleepTimeout = SleepTimeout.SystemSetting;
 	}
 
 	public void ExitGame(MxButton btn) {
@@ -162,7 +162,7 @@ public class MxGameUI : MonoBehaviour {
 		m_btnPause.gameObject.SetActive(true);
 
 		MxGlobalVar.isPause = false;
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 	#endregion
 
