@@ -235,7 +235,7 @@ public class LevelManager : MonoBehaviour {
         if (UpLimit != null)
             if (Controller.GameControl == PlayerMovement.GameControls.RunAndJump)
             {
-                GameObject TempLimit = (GameObject)Instantiate(UpLimit, new Vector3(0, Controller.MaxY, 0), Quaternion.identity);
+                Instantiate(UpLimit, new Vector3(0, Controller.MaxY, 0), Quaternion.identity);
             }
 
         KeyAttach = false;
@@ -635,9 +635,7 @@ public class LevelManager : MonoBehaviour {
                 PBox.gameObject.SetActive(false);
             }
 
-            List<GameObject> TempPowerUPsx = new List<GameObject>(PowerUPs);
-            TempPowerUPsx.Clear();
-            PowerUPs = TempPowerUPsx.ToArray();
+            PowerUPs = new GameObject[0];
 
             PlayerMovement CoinController = FindObjectOfType<PlayerMovement>();
 
@@ -811,8 +809,7 @@ public class LevelManager : MonoBehaviour {
         }
         if (!PowerUP[ID].LastAllGame)
         {
-            float CurrentModel = PlayerPrefs.GetInt(PowerUP[ID].Name + "Time", PowerUP[ID].DefaultTime);
-            PowerUP[ID].Timer = CurrentModel;
+            PowerUP[ID].Timer = PlayerPrefs.GetInt(PowerUP[ID].Name + "Time", PowerUP[ID].DefaultTime);
         }
         else
         {

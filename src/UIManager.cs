@@ -878,8 +878,7 @@ public class UIManager : MonoBehaviour
 
                 if (PlayerPrefs.GetInt(Level.PowerUP[i].Name + "Level", 1) < Level.PowerUP[i].MaxLevel)
                 {
-                    int Temp = PlayerPrefs.GetInt(Level.PowerUP[i].Name + "Level", 1) * Level.PowerUP[i].Price;
-                    Level.PowerUP[i].UpgradeButtonText.text = Temp.ToString();
+                    Level.PowerUP[i].UpgradeButtonText.text = (PlayerPrefs.GetInt(Level.PowerUP[i].Name + "Level", 1) * Level.PowerUP[i].Price).ToString();
                 }
                 else
                 {
@@ -890,8 +889,7 @@ public class UIManager : MonoBehaviour
             {
                 Level.PowerUP[i].UpgradeText.text = Level.PowerUP[i].Name + "(single use: " + PlayerPrefs.GetInt(Level.PowerUP[i].Name + "Amount", 0) + "): " + Level.PowerUP[i].Description + Sec;
 
-                int Temp = Level.PowerUP[i].Price;
-                Level.PowerUP[i].UpgradeButtonText.text = Temp.ToString();
+                Level.PowerUP[i].UpgradeButtonText.text = Level.PowerUP[i].Price.ToString();
             }
         }
     }
@@ -1272,14 +1270,14 @@ public class UIManager : MonoBehaviour
     {
         for (int i = 0; i < Level.UnSpawnablePowerUP.Length; i++)
         {
-            int Temp = Level.UnSpawnablePowerUP[i];
-            if (PlayerPrefs.GetInt(Level.PowerUP[Temp].Name + "Amount", 0) > 0 && !Level.PowerUP[Temp].Used)
+            int PowerUPID = Level.UnSpawnablePowerUP[i];
+            if (PlayerPrefs.GetInt(Level.PowerUP[PowerUPID].Name + "Amount", 0) > 0 && !Level.PowerUP[PowerUPID].Used)
             {
                 int ID = i;
                 if (ConsPowerUPsUI[i].ConsPowerUPButton)
                 {
                     ConsPowerUPsUI[i].ConsPowerUPButton.gameObject.SetActive(true);
-                    ConsPowerUPsUI[i].ConsPowerUPImage.sprite = Level.PowerUP[Temp].Icon;
+                    ConsPowerUPsUI[i].ConsPowerUPImage.sprite = Level.PowerUP[PowerUPID].Icon;
                     ConsPowerUPsUI[i].ConsPowerUPButton.onClick.AddListener(() => { UseConsPowerUP(ID); });
                 }
 
@@ -1290,13 +1288,13 @@ public class UIManager : MonoBehaviour
 
     public void UseConsPowerUP(int ID)
     {
-        int Temp = Level.UnSpawnablePowerUP[ID];
+        int PowerUPID = Level.UnSpawnablePowerUP[ID];
         PlayerPrefs.SetInt("MissionTotalPowerUPs", PlayerPrefs.GetInt("MissionTotalPowerUPs", 0) + 1);
         PlayerPrefs.SetInt("TotalPowerUPs", PlayerPrefs.GetInt("TotalPowerUPs", 0) + 1);
-        PlayerPrefs.SetInt("MissionUse" + Level.PowerUP[Temp].Name, PlayerPrefs.GetInt("MissionUse" + Level.PowerUP[Temp].Name, 0) + 1);
-        PlayerPrefs.SetInt(Level.PowerUP[Temp].Name + "Amount", PlayerPrefs.GetInt(Level.PowerUP[Temp].Name + "Amount", 0) - 1);
-        Level.EnablePowerUP(Temp);
-        Level.PowerUP[Temp].Used = true;
+        PlayerPrefs.SetInt("MissionUse" + Level.PowerUP[PowerUPID].Name, PlayerPrefs.GetInt("MissionUse" + Level.PowerUP[PowerUPID].Name, 0) + 1);
+        PlayerPrefs.SetInt(Level.PowerUP[PowerUPID].Name + "Amount", PlayerPrefs.GetInt(Level.PowerUP[PowerUPID].Name + "Amount", 0) - 1);
+        Level.EnablePowerUP(PowerUPID);
+        Level.PowerUP[PowerUPID].Used = true;
         PlaySound(AudioScript.PowerUPSound);
         ConsPowerUPsUI[ID].ConsPowerUPButton.gameObject.SetActive(false);
     }
@@ -1341,11 +1339,11 @@ public class UIManager : MonoBehaviour
         CoinsInfo[1].gameObject.SetActive(false);
         ScoreInfo.gameObject.SetActive(false);
 
-        int Test = Controller.TimesToRevive * RevivePrice;
+        int Price = Controller.TimesToRevive * RevivePrice;
 
         if (ReviveInfo)
         {
-            ReviveInfo.text = Test.ToString();
+            ReviveInfo.text = Price.ToString();
         }
 
         if (MissionNotification)
@@ -1358,9 +1356,9 @@ public class UIManager : MonoBehaviour
     {
         if (Controller.IsLoosing)
         {
-            int Test = Controller.TimesToRevive * RevivePrice;
+            int Price = Controller.TimesToRevive * RevivePrice;
 
-            if (PlayerPrefs.GetInt("Coins", 0) >= Test)
+            if (PlayerPrefs.GetInt("Coins", 0) >= Price)
             {
                 if (Controller.GameControl == PlayerMovement.GameControls.RunAndJump)
                 {
@@ -1387,7 +1385,7 @@ public class UIManager : MonoBehaviour
                 Controller.IsLoosing = false;
                 Controller.IsRunning = false;
                 Controller.CountDown = ReviveCountDownTimer;
-                PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins", 0) - Test);
+                PlayerPrefs.SetInt("Coins", PlayerPrefs.GetInt("Coins", 0) - Price);
                 Controller.TimesToRevive *= 2;
 
                 if (LoosingMenu)
