@@ -14,10 +14,10 @@ public class MxPlatform : MonoBehaviour {
 		m_platformSprite = GetComponent<exSprite>();
 		m_platformSpriteAnimation = GetComponent<exSpriteAnimation>();
 
-		int	p_platformType = 3;
-		m_platformsIndex = new int[p_platformType];
+		int	count = 3;
+		m_platformsIndex = new int[count];
 
-		for(int i = 0; i < p_platformType; i++) {
+		for(int i = 0; i < count; i++) {
 			m_platformsIndex[i] = m_platformSprite.atlas.GetIndexByName("platform" + (i + 1));
 		}
 	}

@@ -23,8 +23,8 @@ public class ResizeNGUIScrollView : MonoBehaviour {
         this.transform.localScale = new Vector3(vScale.x/fRate, vScale.y, vScale.z);
 
         // A UIPanel must sit on this object, or the log line throws.
-        UIPanel value = GetComponent<UIPanel>();
-        Debug.Log("AAAAAAAAAAA width = " + value.width + " height = " + value.height);
+        UIPanel panel = GetComponent<UIPanel>();
+        Debug.Log("AAAAAAAAAAA width = " + panel.width + " height = " + panel.height);
     }
 
     // Update is called once per frame
