@@ -1,5 +1,5 @@
 /*
- * The jump game (J31-J37) through the scenes as the host builds them: entered through ToJumpgame
+ * The jump game through the scenes as the host builds them: entered through ToJumpgame
  * (portrait, aspect 1.778), buttons tapped through the camera, steered by tilt and the arrow keys.
  * Pickups are the game's pooled objects put in the player's way; acorns, never pooled, come from
  * their prefab.
@@ -63,7 +63,7 @@ public class JumpTests : Player
 	}
 
 	[Fact]
-	public void J31_StartSetsUpAndWaitsForBegin()
+	public void StartSetsUpAndWaitsForBegin()
 	{
 		PlayerPrefs.SetInt("JumpKeyHighScore", 1234);
 		Begin(false);
@@ -80,7 +80,7 @@ public class JumpTests : Player
 	}
 
 	[Fact]
-	public void J32_SteeringAndClimbingMoveTheView()
+	public void SteeringAndClimbingMoveTheView()
 	{
 		Begin();
 		Input.acceleration = new Vector3(0.5f, 0, 0);
@@ -104,7 +104,7 @@ public class JumpTests : Player
 	}
 
 	[Fact]
-	public void J33_FruitComboAndShield()
+	public void FruitComboAndShield()
 	{
 		Begin();
 		int mark = Host.Log.Count;
@@ -125,7 +125,7 @@ public class JumpTests : Player
 	}
 
 	[Fact]
-	public void J34_FailSuccessGiftRestartAndClose()
+	public void FailSuccessGiftRestartAndClose()
 	{
 		Global.giftcode = "GIFT-0042";
 		Begin();
@@ -153,7 +153,7 @@ public class JumpTests : Player
 	}
 
 	[Fact]
-	public void J35_PauseResumeAndExitWindow()
+	public void PauseResumeAndExitWindow()
 	{
 		Begin();
 		Assert.True(Host.Press("BtnPause") && Time.timeScale == 0 && Heard("sound button"));
@@ -173,7 +173,7 @@ public class JumpTests : Player
 	}
 
 	[Fact]
-	public void J36_JumpMenu()
+	public void JumpMenu()
 	{
 		Open("JumpMenu");
 		Assert.True(Heard("music bgma (loop)"));
@@ -185,7 +185,7 @@ public class JumpTests : Player
 	}
 
 	[Fact]
-	public void J37_SoundsAndMusicByName()
+	public void SoundsAndMusicByName()
 	{
 		Begin();
 		AudioSource[] channels = Obj("AudioManager").GetComponentsInChildren<AudioSource>(true);
@@ -252,5 +252,20 @@ public class JumpTests : Player
 		BirdStrike();
 		Host.Run(0.5f);
 		Assert.False(Controller.isDead || Heard("sound gameOver") || !Me.activeSelf);
+	}
+
+	[Fact]
+	public void ABirdFacesTheWayItFlies()
+	{
+		Open("Jumpgame");
+		Host.Press("BtnBegin");
+		GameObject bird = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bird"), new Vector3(340, 0, 8), Quaternion.identity);
+		Host.Run(0.2f);
+		Assert.True(bird.transform.position.x < 340);
+		Assert.Equal(-1, bird.GetComponent<exSprite>().scale.x);
+		bird.transform.position = new Vector3(-340, 0, 8);
+		Host.Run(0.2f);
+		Assert.True(bird.transform.position.x > -340);
+		Assert.Equal(1, bird.GetComponent<exSprite>().scale.x);
 	}
 }

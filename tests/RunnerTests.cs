@@ -1,5 +1,5 @@
 /*
- * The runner (Rungame) and flyer (Flygame), jobs J20-J26, J29 and J30, played through the scenes
+ * The runner (Rungame) and flyer (Flygame) played through the scenes
  * as the host builds them: buttons pressed, the finger held or lifted, time let pass.
  */
 using System;
@@ -15,7 +15,7 @@ public class RunnerTests : Player
 	static int Sounds(string clip) { return Get<AudioSource>("AudioManager").OneShots.Count(c => c.name == clip); }
 
 	[Fact]
-	public void J20_MenuRollsTheChallengeDayOverAndTogglesSoundAndMusic()
+	public void MenuRollsTheChallengeDayOverAndTogglesSoundAndMusic()
 	{
 		PlayerPrefs.SetInt("HighScore", 42);
 		PlayerPrefs.SetInt("ChallengeDateDay", DateTime.Now.Day % 28 + 1);
@@ -40,7 +40,7 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void J21_CountdownThenTheBirdRisesWhileHeldAndTheDinoJumpsFromTheGround()
+	public void CountdownThenTheBirdRisesWhileHeldAndTheDinoJumpsFromTheGround()
 	{
 		Global.cur_index = 4;
 		Open("Flygame");
@@ -70,7 +70,7 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void J22_WavesScrollFasterEveryFiveSecondsUpToTheMaxAndAreReused()
+	public void WavesScrollFasterEveryFiveSecondsUpToTheMaxAndAreReused()
 	{
 		Play("Flygame", false);
 		Func<float> scrolled = () =>
@@ -102,7 +102,7 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void J23_TakenCoinsAreShownAndSavedAndFifteenBringTheFirstMark()
+	public void TakenCoinsAreShownAndSavedAndFifteenBringTheFirstMark()
 	{
 		PlayerPrefs.SetInt("Coins", 100);
 		Play("Flygame", true);
@@ -116,7 +116,7 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void J24_ABoughtDoubleCoinsIsOfferedUsedAndRunsOutAndPowerUpsSpawn()
+	public void ABoughtDoubleCoinsIsOfferedUsedAndRunsOutAndPowerUpsSpawn()
 	{
 		UnityEngine.Random.InitState(1);
 		PlayerPrefs.SetInt("DoubleAmount", 1);
@@ -132,7 +132,7 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void J25_AnObstacleKillsTheDinoAndTheFallEndsInTheFailedMenu()
+	public void AnObstacleKillsTheDinoAndTheFallEndsInTheFailedMenu()
 	{
 		Play("Rungame", false);
 		Assert.True(Until(() => Heard("sound death"), 5));
@@ -143,7 +143,7 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void J26_EnoughCoinsBringTheKeyTheKeyTheCastleAndTheCastleTheSuccessMenu()
+	public void EnoughCoinsBringTheKeyTheKeyTheCastleAndTheCastleTheSuccessMenu()
 	{
 		Play("Flygame", true);
 		Assert.True(Until(() => Shown("/Canvas/EndGameMenu"), 60));
@@ -157,7 +157,7 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void J29_ACharacterAndAnUpgradeAreBoughtForCoinsAndPlayRunsTheEquippedOne()
+	public void ACharacterAndAnUpgradeAreBoughtForCoinsAndPlayRunsTheEquippedOne()
 	{
 		PlayerPrefs.SetInt("Coins", 400);
 		Open("Rungame");
@@ -197,7 +197,7 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void J30_PauseResumeExitNoRestartAndExitYesToTheARScene()
+	public void PauseResumeExitNoRestartAndExitYesToTheARScene()
 	{
 		Play("Flygame", true);
 		Host.Press("/Canvas/Game/BtnPause");
@@ -224,7 +224,7 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void Rule_ARevivedRunnerLandsAndRunsOnAndEachReviveCostsTwiceTheLast()
+	public void ARevivedRunnerLandsAndRunsOnAndEachReviveCostsTwiceTheLast()
 	{
 		PlayerPrefs.SetInt("Coins", 500);
 		Play("Rungame", false);
@@ -247,7 +247,7 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void Rule_AShieldEndsWithTheHitItTakesAndTheNextHitKills()
+	public void AShieldEndsWithTheHitItTakesAndTheNextHitKills()
 	{
 		Play("Rungame", false);
 		LevelManager level = Get<LevelManager>("LevelManager");
@@ -262,7 +262,7 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void Rule_CoinsPulledByTheMagnetScrollOffWhenItEndsAndTheirWaveIsReused()
+	public void CoinsPulledByTheMagnetScrollOffWhenItEndsAndTheirWaveIsReused()
 	{
 		Play("Flygame", true);
 		Get<PlayerMovement>("Player1").targetCoins = 1000;
@@ -278,7 +278,7 @@ public class RunnerTests : Player
 	}
 
 	[Fact]
-	public void Rule_TooFewCoinsInTheShopsPlayTheErrorSoundAndBuyNothing()
+	public void TooFewCoinsInTheShopsPlayTheErrorSoundAndBuyNothing()
 	{
 		PlayerPrefs.SetInt("Coins", 50);
 		Open("Flygame");

@@ -1,6 +1,6 @@
 /*
- * Missions, the daily challenge, and the rules of the classes and mends that were missing:
- * MissionsManager's saved progress, the goals menu, the daily item and a bird's facing.
+ * Missions and the daily challenge: MissionsManager's saved progress, the goals menu, a reached
+ * goal and the next stage, the best-score goal and the daily items' reward.
  */
 using System;
 using System.Linq;
@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class GapsTests : Player
+public class MissionsTests : Player
 {
 	static GameObject Bird() { return Obj("Player1"); }
 
@@ -104,20 +104,5 @@ public class GapsTests : Player
 		Host.Step();
 		Assert.Equal(0, PlayerPrefs.GetInt("ChallengeON"));
 		Assert.InRange(PlayerPrefs.GetInt("Coins") - bird.Coins, 250, 499);
-	}
-
-	[Fact]
-	public void ABirdFacesTheWayItFlies()
-	{
-		Open("Jumpgame");
-		Host.Press("BtnBegin");
-		GameObject bird = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Bird"), new Vector3(340, 0, 8), Quaternion.identity);
-		Host.Run(0.2f);
-		Assert.True(bird.transform.position.x < 340);
-		Assert.Equal(-1, bird.GetComponent<exSprite>().scale.x);
-		bird.transform.position = new Vector3(-340, 0, 8);
-		Host.Run(0.2f);
-		Assert.True(bird.transform.position.x > -340);
-		Assert.Equal(1, bird.GetComponent<exSprite>().scale.x);
 	}
 }
